@@ -425,7 +425,7 @@ public class ClimbScreen : CompetitionScreen
 		}
 		else
 		{
-			presentChance = (float)0.02f * RemoteConfig.data.presentModPogo;
+			presentChance = (float)0.02f * (float)RemoteConfig.data.presentModPogo;
 		}
 		
 		if (presentsCollected >= 5)

@@ -93,16 +93,16 @@ public class CompetitionScreen : GameScreen {
     }
     public virtual void NewGame(Character cha) {
         theChar = cha;
-        theChar.fun = theChar.fun + RemoteConfig.data.funPerGame;
+        theChar.fun = theChar.fun + (float)RemoteConfig.data.funPerGame;
         string playedDayKey = "PlayedDay_" + (int)System.DateTime.Now.DayOfWeek + "_" + cha.charId;
         int days = game.GetDaysFromTick();
         UnityEngine.PlayerPrefs.SetInt(playedDayKey, days);
         UnityEngine.PlayerPrefs.SetInt("LastPlayedDay_" + cha.charId, days);
-        float energyCost = RemoteConfig.data.energyPerGame;
+        float energyCost = (float)RemoteConfig.data.energyPerGame;
         if (Characters.The().numberOwned > 2) {
-            energyCost = RemoteConfig.data.energyPerGameMoreChars;
+            energyCost = (float)RemoteConfig.data.energyPerGameMoreChars;
         } else if (Characters.The().numberOwned > 1) {
-            energyCost = RemoteConfig.data.energyPerGame2Chars;
+            energyCost = (float)RemoteConfig.data.energyPerGame2Chars;
         }
         theChar.energy = theChar.energy - energyCost;
         game.showReturnAd = true;

@@ -451,7 +451,7 @@ public class JumpScreen : CompetitionScreen {
 			presentChance = 1;
 		}
 		else {
-			presentChance = 0.04f * RemoteConfig.data.presentModSkate;
+			presentChance = 0.04f * (float)RemoteConfig.data.presentModSkate;
 		}
 		
 		if (presentsCollected >= 5) {

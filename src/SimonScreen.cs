@@ -262,9 +262,9 @@ public override void NewGame(Character cha)
 	progress.StartLastLevel();
 		
 	if(progress.currentLevel < 3){
-		presentChance = 0.04f * RemoteConfig.data.presentModMemory;
+		presentChance = 0.04f * (float)RemoteConfig.data.presentModMemory;
 	}else{
-		presentChance = 0.015f * RemoteConfig.data.presentModMemory;
+		presentChance = 0.015f * (float)RemoteConfig.data.presentModMemory;
 	}
 	
 	presentsCollected = 0;

@@ -187,9 +187,9 @@ public class SingScreen : CompetitionScreen
         stageControl = (UIControl_TextureRegion)UIControlFactory.Instance().CreateControl("Stage_Image");
         UISystem.AddControl(stageControl);
 
-        UIControl0 backControl = UIControlFactory.Instance().CreateControl("Christmas_Background");
+        UIControl backControl = UIControlFactory.Instance().CreateControl("Christmas_Background");
 		UISystem.AddControl(backControl);
-        backControl.ScaleUnifomlyToPixels(Screen.height, UIControl0.Axis.Y);
+        backControl.ScaleUnifomlyToPixels(Screen.height, UIControl.Axis.Y);
         Vector2 backPos = backControl.GetPos();
 		backControl.SetPos(backPos.x, -Screen.height / 5);
         
@@ -303,11 +303,11 @@ public class SingScreen : CompetitionScreen
         if (null != barBackgroundControl)
         {
             float min = game.GetFretboardStartX();
-            barBackgroundControl.ScaleUnifomlyToPixels((int)min, UIControl0.Axis.X);
+            barBackgroundControl.ScaleUnifomlyToPixels((int)min, UIControl.Axis.X);
             
             if (barBackgroundControl.Height() > Screen.height * 0.15f)
             {
-                barBackgroundControl.ScaleUnifomlyToPixels((int)(Screen.height * 0.15f), UIControl0.Axis.Y);
+                barBackgroundControl.ScaleUnifomlyToPixels((int)(Screen.height * 0.15f), UIControl.Axis.Y);
             }
             barBackgroundControl.SetPos((game.GetFretboardStartX() - barBackgroundControl.Width()) / 2, Screen.height - barBackgroundControl.Height() - Screen.height*0.03f);
         }

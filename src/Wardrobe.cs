@@ -243,7 +243,7 @@ public class Wardrobe : HomeStorePopup {
     public int GetUpCost() {
         int currentSize = capacity;
         int newSize = currentSize + RemoteConfig.data.wardrobeSpaceGain;
-        float upCost = RemoteConfig.data.wardrobeBaseCostPerSize * newSize - RemoteConfig.data.wardrobeRemoveCost;
+        float upCost = (float)RemoteConfig.data.wardrobeBaseCostPerSize * newSize - (float)RemoteConfig.data.wardrobeRemoveCost;
         int cost = ( int )upCost;
         return cost;
     }

@@ -1,0 +1,6 @@
+namespace Priralin
+{
+	public class UIControl_Sprite : UIControl
+	{
+	}
+}

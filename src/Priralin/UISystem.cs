@@ -1,0 +1,118 @@
+using System;
+using System.Collections.Generic;
+using LitJson;
+using UnityEngine;
+
+namespace Priralin
+{
+	public static class UISystem
+	{
+		public static List<UIControl> controls = new List<UIControl>();
+		public static int frame;
+		static Dictionary<string, info> templates;
+
+		public static void Initialise()
+		{
+			controls.Clear();
+			LoadTemplates();
+		}
+
+		static void LoadTemplates()
+		{
+			TextAsset text = Resources.Load("UI/Layouts") as TextAsset;
+			templates = JsonMapper.ToObject<Dictionary<string, info>>(text.text);
+		}
+
+		// A clone of the template; the clones share their info. Null for an unknown name or a wrong type.
+		public static T CreateControl<T>(string name) where T : UIControl
+		{
+			if (templates == null)
+				LoadTemplates();
+			info def;
+			if (name == null || !templates.TryGetValue(name, out def))
+				return null;
+			return Clone(def) as T;
+		}
+
+		static UIControl Clone(info def)
+		{
+			Type type = Type.GetType("Priralin.UIControl_" + def.type);
+			UIControl control = type == null ? new UIControl() : (UIControl)Activator.CreateInstance(type);
+			control.info = def;
+			control.id = def.id;
+			UIControl_Label label = control as UIControl_Label;
+			if (label != null)
+				label.text = def.text;
+			if (def.children != null)
+			{
+				foreach (info child in def.children)
+				{
+					UIControl c = Clone(child);
+					c.parent = control;
+					control.children.Add(c);
+				}
+			}
+			return control;
+		}
+
+		public static void AddControl(UIControl control)
+		{
+			if (control == null || controls.Contains(control))
+				return;
+			controls.Add(control);
+			control.Realign();
+		}
+
+		public static void RemoveControl(UIControl control)
+		{
+			controls.Remove(control);
+		}
+
+		public static void RemoveAllControls()
+		{
+			controls.Clear();
+		}
+
+		public static UIControl GetControlByName(string name)
+		{
+			foreach (UIControl c in controls)
+			{
+				if (c.id == name)
+					return c;
+				UIControl found = c.FindControl(name);
+				if (found != null)
+					return found;
+			}
+			return null;
+		}
+
+		// Lays out every attached control, then runs the visible buttons' input.
+		public static void Update()
+		{
+			frame++;
+			List<UIControl> roots = new List<UIControl>(controls);
+			if (game.The != null && game.The.ui != null)
+				roots.Insert(0, game.The.ui);
+			bool down = Input.GetMouseButtonDown(0);
+			bool held = Input.GetMouseButton(0);
+			bool up = Input.GetMouseButtonUp(0);
+			Vector2 p = new Vector2(Input.mousePosition.x, Screen.height - Input.mousePosition.y);
+			foreach (UIControl root in roots)
+			{
+				root.Realign();
+				Press(root, down, held, up, p);
+			}
+		}
+
+		static void Press(UIControl c, bool down, bool held, bool up, Vector2 p)
+		{
+			if (!c.visible)
+				return;
+			UIControl_Button button = c as UIControl_Button;
+			if (button != null)
+				button.Press(down, held, up, p);
+			foreach (UIControl child in c.children.ToArray())
+				Press(child, down, held, up, p);
+		}
+	}
+}

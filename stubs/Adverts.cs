@@ -1,0 +1,18 @@
+// Stand-in for the advert network plugin (full-screen interstitials, "more apps"): prints what is shown.
+public static class Adverts
+{
+	public static int fullscreenShown = 0;
+
+	public static void ShowFullscreen(System.Action onClosed = null)
+	{
+		fullscreenShown++;
+		UnityEngine.Debug.Log("[ad] fullscreen");
+		if (onClosed != null)
+			onClosed();
+	}
+
+	public static void ShowMoreApps()
+	{
+		UnityEngine.Debug.Log("[ad] more apps");
+	}
+}

@@ -1,0 +1,10 @@
+// Stand-in for the analytics service (Flurry-style event logging): prints each event.
+using System.Collections.Generic;
+
+public static class Analytics
+{
+	public static void LogEvent(string eventName, Dictionary<string, string> parameters = null, bool timed = false)
+	{
+		UnityEngine.Debug.Log("[analytics] " + eventName);
+	}
+}

@@ -1,0 +1,4 @@
+// Stand-in for the Fungus package's Fungus.Mobile namespace, which the game only names in usings.
+namespace Fungus.Mobile
+{
+}

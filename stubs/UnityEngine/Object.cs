@@ -1,0 +1,12 @@
+// Stand-in for Unity's UnityEngine.Object and MonoBehaviour.
+namespace UnityEngine
+{
+	public class Object
+	{
+		public string name;
+	}
+
+	public class MonoBehaviour : Object
+	{
+	}
+}

@@ -1,0 +1,234 @@
+using Priralin;
+using UnityEngine;
+using Xunit;
+
+public class UITests
+{
+	class Recorder : Messenger
+	{
+		public int slides;
+		public int choice = -1;
+		public override void SlideFinished() { slides++; }
+		public override void ChoiceMade(int c, int passParam) { choice = c; }
+	}
+
+	// waits up to the given seconds for the screen listing to hold the text
+	static string WaitFor(string text, float seconds = 20f)
+	{
+		string screen = Program.Command("screen");
+		for (float t = 0f; t < seconds && !screen.Contains(text); t += 0.5f)
+		{
+			Program.Command("wait 0.5");
+			screen = Program.Command("screen");
+		}
+		Assert.Contains(text, screen);
+		return screen;
+	}
+
+	static UIControl Make(UIControl c, string offset, string size)
+	{
+		c.info = new info { offset = offset, size = size };
+		return c;
+	}
+
+	[Fact]
+	public void DemoButtonCountsAndCheckboxDoubles()
+	{
+		PlayerPrefs.DeleteAll();
+		Program.Start("--start", "UISystemDemo");
+		Program.Command("wait 0.2");
+		Program.Command("tapon Stats_ButtonAdd");
+		Program.Command("tapon Stats_ButtonAdd");
+		Assert.Contains("Heart_LevelText (250,150,128,96) \"2\"", Program.Command("screen"));
+		Program.Command("tapon Demo_Checkbox");
+		Program.Command("tapon Stats_ButtonAdd");
+		Assert.Contains("\"4\"", Program.Command("screen"));
+	}
+
+	[Fact]
+	public void NewPlayerReadsTheHelpAndOpensThePetStore()
+	{
+		PlayerPrefs.DeleteAll();
+		Program.Start("--start", "game");
+		WaitFor("Collect");
+		Program.Command("tapon rewardButton");
+		string screen = WaitFor("helpButton");
+		Assert.Contains("title_text", screen);
+		Program.Command("wait 1");
+		Program.Command("tapon helpButton");
+		screen = WaitFor("store_grid");
+		Assert.Contains("\"Magimals\"", screen);
+		Assert.Contains("itembutton_0", screen);
+	}
+
+	[Fact]
+	public void UnitsAndNesting()
+	{
+		PlayerPrefs.DeleteAll();
+		Screen.SetResolution(1000, 500, false);
+		UIControl_Container root = new UIControl_Container();
+		UIControl panel = Make(new UIControl_Container(), "10%sw,20%sh", "50%sw,50%sh");
+		UIControl label = Make(new UIControl_Label(), "10%w,10%h", "50%,20");
+		UIControl filler = Make(new UIControl_Label(), "-10,5", null);
+		panel.AddChild(label);
+		panel.AddChild(filler);
+		root.Add(panel);
+		root.Realign();
+		Assert.Equal(new Rect(0, 0, 1000, 500), root.rect);
+		Assert.Equal(new Rect(100, 100, 500, 250), panel.rect);
+		Assert.Equal(new Rect(150, 125, 250, 20), label.rect);
+		Assert.Equal(new Rect(90, 105, 500, 250), filler.rect);
+
+		label.info.width = "10%h";
+		label.Realign();
+		Assert.Equal(25f, label.rect.width);
+		label.SetDimensions(new Rect(1, 2, 3, 4));
+		Assert.Equal(new Rect(101, 102, 3, 4), label.rect);
+		label.ScaleUnifomlyToPixels(6, UIControl.Axis.X);
+		Assert.Equal(8f, label.Height());
+		Screen.SetResolution(1024, 768, false);
+	}
+
+	[Fact]
+	public void GridPlacesChildrenInRowsOfColumns()
+	{
+		PlayerPrefs.DeleteAll();
+		UIControl_Grid grid = new UIControl_Grid();
+		grid.info = new info { offset = "10,20", size = "400,200", columns = 4 };
+		for (int i = 0; i < 5; i++)
+			grid.Add(Make(new UIControl_Container(), "5,0", "20%w,50%h"));
+		grid.Realign();
+		Assert.Equal(new Rect(15, 20, 80, 100), grid.children[0].rect);
+		Assert.Equal(new Rect(115, 20, 80, 100), grid.children[1].rect);
+		Assert.Equal(new Rect(315, 20, 80, 100), grid.children[3].rect);
+		Assert.Equal(new Rect(15, 120, 80, 100), grid.children[4].rect);
+		grid.RemoveAll();
+		Assert.Empty(grid.children);
+	}
+
+	[Fact]
+	public void ClonesShareInfoUntilMadeUnique()
+	{
+		PlayerPrefs.DeleteAll();
+		UISystem.Initialise();
+		UIControl_Container a = UISystem.CreateControl<UIControl_Container>("choicePop");
+		UIControl_Container b = UISystem.CreateControl<UIControl_Container>("choicePop");
+		Assert.NotSame(a, b);
+		Assert.Same(a.info, b.info);
+		string shared = b.info.offset;
+		a.MakeInfoUnique();
+		a.info.offset = "0,0";
+		Assert.Equal(shared, b.info.offset);
+		Assert.NotNull(a.FindControl<UIControl_Button>("button2", true));
+		Assert.Null(a.FindControl<UIControl_Label>("button2", true));
+		Assert.Null(UISystem.CreateControl<UIControl_Button>("choicePop"));
+		Assert.Null(UISystem.CreateControl<UIControl>("noSuchTemplate"));
+	}
+
+	[Fact]
+	public void PressAndClickFollowThePointer()
+	{
+		PlayerPrefs.DeleteAll();
+		Program.Start("--start", "UISystemDemo");
+		Player.Frame();
+		UIControl_Button b = (UIControl_Button)UISystem.GetControlByName("Stats_ButtonAdd");
+		Vector2 inside = b.rect.center;
+
+		Player.PointerDown(inside.x, inside.y);
+		Player.Frame();
+		Assert.True(b.IsPressed());
+		Assert.True(b.IsPressedOnce());
+		Assert.False(b.IsPressedOnce());
+		Assert.False(b.Clicked());
+		Player.Frame();
+		Assert.True(b.IsPressed());
+		Assert.False(b.IsPressedOnce());
+		Player.PointerUp();
+		Player.Frame();
+		Assert.False(b.IsPressed());
+		Assert.True(b.Clicked());
+		Assert.True(b.Clicked());
+		Assert.True(b.ClickedOnce());
+		Assert.False(b.ClickedOnce());
+		Player.Frame();
+		Assert.False(b.Clicked());
+
+		// a press that began outside, or ends outside, is no click
+		Player.PointerDown(0, 0);
+		Player.Frame();
+		Assert.False(b.IsPressedOnce());
+		Player.PointerDown(inside.x, inside.y);
+		Player.Frame();
+		Assert.True(b.IsPressed());
+		Assert.False(b.IsPressedOnce());
+		Player.PointerUp();
+		Player.Frame();
+		Assert.False(b.Clicked());
+		Player.PointerDown(inside.x, inside.y);
+		Player.Frame();
+		Player.PointerDown(0, 0);
+		Player.PointerUp();
+		Player.Frame();
+		Assert.False(b.Clicked());
+
+		// hidden or detached buttons do not respond
+		b.SetVisible(false);
+		Player.PointerDown(inside.x, inside.y);
+		Player.Frame();
+		Assert.False(b.IsPressed());
+		Player.PointerUp();
+		b.SetVisible(true);
+		UISystem.RemoveControl(b);
+		Player.PointerDown(inside.x, inside.y);
+		Player.Frame();
+		Player.PointerUp();
+		Player.Frame();
+		Assert.False(b.Clicked());
+		Assert.True(b.Collide(inside));
+	}
+
+	[Fact]
+	public void SlideOnGoesInStaysAndGoesOut()
+	{
+		PlayerPrefs.DeleteAll();
+		Program.Start("--start", "game");
+		Program.Command("wait 0.5");
+		Recorder rec = new Recorder();
+		SlideText pop = new SlideText(rec, "HELLO");
+		pop.stayTime = 1f;
+		Assert.Equal(1, pop.state);
+		Assert.Same(game.The.ui, pop.root.parent);
+		Assert.Equal("HELLO", pop.root.FindControl<UIControl_Label>(true).text);
+		float shownX = 0.15f * Screen.width;
+		Assert.Equal(shownX + Screen.width, pop.root.rect.x, 1);
+		pop.Update(pop.inTime / 2f);
+		Assert.Equal(shownX + Screen.width / 2f, pop.root.rect.x, 1);
+		pop.Update(pop.inTime / 2f);
+		Assert.Equal(2, pop.state);
+		Assert.Equal(shownX, pop.root.rect.x, 1);
+		pop.Update(1f);
+		Assert.Equal(3, pop.state);
+		pop.Update(pop.outTime / 2f);
+		Assert.Equal(shownX - Screen.width / 2f, pop.root.rect.x, 1);
+		Assert.Equal(0, rec.slides);
+		UIControl root = pop.root;
+		pop.Update(pop.outTime / 2f);
+		Assert.Equal(1, rec.slides);
+		Assert.Null(pop.root);
+		Assert.DoesNotContain(root, game.The.ui.children);
+
+		ChoicePop choice = new ChoicePop(rec, "Sure?", "Yes", "No");
+		Assert.Contains("\"Sure?\"", Program.Command("screen"));
+		Program.Command("wait 1.5");
+		choice.Update(0.5f);
+		Assert.Equal(2, choice.state);
+		Assert.True(choice.displaying);
+		choice.Update(1f);
+		Program.Command("tapon button2");
+		choice.Update(0.1f);
+		Assert.Equal(3, choice.state);
+		choice.Update(0.5f);
+		Assert.Equal(2, rec.choice);
+		Assert.Null(choice.root);
+	}
+}
