@@ -108,7 +108,8 @@ public class CharacterControl_Jump
 				TryJump();
 			}
 
-			velocity.x = Mathf.MoveTowards(velocity.x, aimSpeed, RUN_ACCEL * elapsed);
+			float speedUp = Mathf.Clamp(aimSpeed - velocity.x, -RUN_ACCEL * elapsed, RUN_ACCEL * elapsed);
+			velocity.x += speedUp;
 			float bottom = position.y - halfSize;
 			if (onPlatform)
 			{

@@ -410,32 +410,36 @@ public class game : MonoBehaviour
 
 	public static float HeightPerStar(int typeIdx)
 	{
-		throw new NotImplementedException();
+		// the Pogo height (in screen heights) of all three stars: 100m at ClimbScreen.SCORE_MULT m a screen
+		return 100.0f / ClimbScreen.SCORE_MULT;
 	}
 
 	public static float DistPerStar(int typeIdx)
 	{
-		throw new NotImplementedException();
+		// the Skate distance (in metres) of all three stars
+		return 150.0f;
 	}
 
 	public static int CalcStarCountTime(float best, int character)
 	{
-		throw new NotImplementedException();
+		// Music: a star for every 30 seconds lasted (0..3)
+		return Mathf.Clamp((int)(best / 30.0f), 0, 3);
 	}
 
 	public static int CalcStarCountDist(float best, int character)
 	{
-		throw new NotImplementedException();
+		return Mathf.Clamp((int)(3.0f * best / DistPerStar(character)), 0, 3);
 	}
 
 	public static int CalcStarCountHeight(float best, int character)
 	{
-		throw new NotImplementedException();
+		return Mathf.Clamp((int)(3.0f * best / (HeightPerStar(character) * ClimbScreen.SCORE_MULT)), 0, 3);
 	}
 
 	public static int CalcStarCountSimon(float best, int character)
 	{
-		throw new NotImplementedException();
+		// Memory: a star for every 4 monsters in the run
+		return Mathf.Clamp((int)(best / 4.0f), 0, 3);
 	}
 
 	// the three stars of a game in a pet's highscores: one lit per level completed, up to three
@@ -452,36 +456,44 @@ public class game : MonoBehaviour
 
 	public static float GetFretboardStartX()
 	{
-		throw new NotImplementedException();
+		// the fretboard fills the right 60% of the screen; the score and life bar are left of it
+		return 0.4f * Screen.width;
 	}
 
 	public static float GetFretboardStartY()
 	{
-		throw new NotImplementedException();
+		return 0.1f * Screen.height;
 	}
 
 	public static float GetFretboardHeight()
 	{
-		throw new NotImplementedException();
+		// down to the press buttons, whose centres are on the hit line (84% down, where the notes arrive)
+		return 0.84f * Screen.height - GetFretboardStartY() + 0.65f * 0.25f * GetFretboardInnerWidth();
 	}
 
 	public static float GetFretboardInnerStartX()
 	{
-		throw new NotImplementedException();
+		return GetFretboardStartX() + 0.1f * (Screen.width - GetFretboardStartX());
 	}
 
 	public static float GetFretboardInnerWidth()
 	{
-		throw new NotImplementedException();
+		// the four lanes
+		return 0.8f * (Screen.width - GetFretboardStartX());
 	}
 
 	public static float ConvertNoteToPitch(int note)
 	{
-		throw new NotImplementedException();
+		// a note in semitones as a pitch in octaves
+		return note / 12.0f;
 	}
 
 	public static void SetNoStretchUVs(UIControl_TextureRegion control, float texWidth, float texHeight, float screenWidth, float screenHeight)
 	{
-		throw new NotImplementedException();
+		// the texture keeps its shape: it covers the screen, centred, and what overhangs is cut off
+		float scale = Mathf.Max(screenWidth / texWidth, screenHeight / texHeight);
+		float w = texWidth * scale;
+		float h = texHeight * scale;
+		control.SetDimensions(new Rect((screenWidth - w) / 2.0f, (screenHeight - h) / 2.0f, w, h));
 	}
 }
