@@ -124,12 +124,14 @@ public static class Program
 		return output;
 	}
 
-	// down one frame, up the next
+	// down one frame, up the next; then one more frame, in which the game sees the click
+	// (the UI library registers it at the end of the up frame)
 	static void Tap(float x, float y)
 	{
 		Player.PointerDown(x, y);
 		Player.Frame();
 		Player.PointerUp();
+		Player.Frame();
 		Player.Frame();
 	}
 

@@ -118,10 +118,12 @@ public class Accessory
 			scale = 0.9f;
 		}
 
-		Placement placement = _theChar.type.placement;
-		if (regionId < 2 && placement != null)
+		if (regionId < 2)
 		{
-			ImagePlacement image = placement.images[_theChar.frame];
+			if (_theChar.type.placement == null)
+				_theChar.type.placement = new Placement(_theChar);
+
+			ImagePlacement image = _theChar.type.placement.images[_theChar.frame];
 			if (image.textIdxs[regionId] >= 2)
 			{
 				posRot = image.posRot[regionId];

@@ -377,9 +377,6 @@ public class Character
 
 	public void StartRendering()
 	{
-		if (type.placement == null)
-			type.placement = new Placement(this);
-
 		rendering = true;
 
 		if (sprite == null)

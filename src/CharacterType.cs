@@ -32,7 +32,7 @@ public class CharacterType
 	public int typeId;
 	public Options options;
 
-	// where hats and glasses sit on this type's images (read once, when a pet of the type first shows)
+	// where hats and glasses sit on this type's images (read when a pet of the type first wears one)
 	public Placement placement;
 
 	public CharacterType(int id, Options opt)

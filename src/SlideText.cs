@@ -28,13 +28,14 @@ public class SlideText : SlideOn
 
 	public override void Update(float elapsed)
 	{
-		if (state == STATE_SHOWN)
+		if (state != STATE_SHOWN)
 		{
-			stayTime -= elapsed;
-			if (stayTime <= 0f)
-				StartSlideOut();
+			base.Update(elapsed);
+			return;
 		}
-		base.Update(elapsed);
+		stayTime -= elapsed;
+		if (stayTime <= 0f)
+			StartSlideOut();
 	}
 
 	public override void FinishedSlideOut()

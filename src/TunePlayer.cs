@@ -8,9 +8,6 @@ public class TunePlayer
 	public string hitSoundName;
 	public bool playOver;
 
-	public int lastSemitone;
-	public float lastPitch;
-
 	public static TunePlayer The()
 	{
 		if (instance == null)
@@ -21,16 +18,12 @@ public class TunePlayer
 	// note and shift in semitones (the song's adjustment rides on shift); note -1000 is a miss: silence
 	public static void PlayNote(int note, float length, float shift)
 	{
-		TunePlayer t = The();
 		if (note <= -1000)
-		{
-			t.lastPitch = 0f;
 			return;
-		}
-		t.lastSemitone = note + Mathf.RoundToInt(shift);
-		t.lastPitch = Mathf.Pow(2f, t.lastSemitone / 12f);
+		TunePlayer t = The();
+		float pitch = Mathf.Pow(2f, (note + Mathf.RoundToInt(shift)) / 12f);
 		AudioClip clip = Resources.Load("Sounds/Notes/" + t.hitSoundName) as AudioClip;
 		if (clip != null)
-			Debug.Log("[sound] note " + t.hitSoundName + " pitch " + t.lastPitch.ToString("0.000") + " for " + length + "s" + (t.playOver ? " over" : ""));
+			Debug.Log("[sound] note " + t.hitSoundName + " pitch " + pitch.ToString("0.000") + " for " + length + "s" + (t.playOver ? " over" : ""));
 	}
 }

@@ -299,7 +299,6 @@ public class game : MonoBehaviour
 	// one local notification per pet, for when it will be hungry
 	public static void ReScheduleNotifications()
 	{
-		Debug.Log("[notification] cancel all");
 		for (Character ch = Characters.The().ownedHead; ch != null; ch = ch.nextCharacter)
 		{
 			DateTime when = DateTime.Now.AddSeconds(ch.SecondsUntilHungry());
@@ -382,12 +381,12 @@ public class game : MonoBehaviour
 	// pets
 	public static int NumCharacters
 	{
-		get { throw new NotImplementedException(); }
+		get { return Characters.The().numberOwned; }
 	}
 
 	public static void CreateNewCharacter(int typeIdx, string name)
 	{
-		throw new NotImplementedException();
+		Characters.The().AddCharacter(typeIdx, name);
 	}
 
 	// minigame helpers

@@ -1,11 +1,8 @@
 // Stand-in for the advert network plugin (full-screen interstitials, "more apps"): prints what is shown.
 public static class Adverts
 {
-	public static int fullscreenShown = 0;
-
 	public static void ShowFullscreen(System.Action onClosed = null)
 	{
-		fullscreenShown++;
 		UnityEngine.Debug.Log("[ad] fullscreen");
 		if (onClosed != null)
 			onClosed();

@@ -8,7 +8,6 @@ public class InAppPurchaseManager
 
 	List<InAppPurchaseItemData> items = new List<InAppPurchaseItemData>();
 	Dictionary<string, int> purchased = new Dictionary<string, int>();
-	public bool shutDown = false;
 
 	public static InAppPurchaseManager Get()
 	{
@@ -67,7 +66,6 @@ public class InAppPurchaseManager
 
 	public void Shutdown()
 	{
-		shutDown = true;
 		Debug.Log("[billing] shut down");
 	}
 

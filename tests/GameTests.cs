@@ -23,20 +23,19 @@ public class GameTests
 		return log.ToString();
 	}
 
-	static string Start(params string[] args)
+	// the host's start, its log left out
+	static void Start()
 	{
 		TextWriter old = Console.Out;
-		StringWriter log = new StringWriter();
-		Console.SetOut(log);
+		Console.SetOut(TextWriter.Null);
 		try
 		{
-			Program.Start(args);
+			Program.Start();
 		}
 		finally
 		{
 			Console.SetOut(old);
 		}
-		return log.ToString();
 	}
 
 	static int Today { get { return game.GetDaysFromTick(); } }
@@ -103,8 +102,12 @@ public class GameTests
 		Start();
 		Assert.Equal(100, RemoteConfig.data.startMarbles);
 		string log = "";
-		for (int i = 0; i < 40 && !log.Contains("Unable to retrieve remote config"); i++)
-			log += Run("wait 0.5");
+		// the request runs in real time
+		for (int i = 0; i < 150 && !log.Contains("Unable to retrieve remote config"); i++)
+		{
+			System.Threading.Thread.Sleep(100);
+			log += Run("wait 0.1");
+		}
 		Assert.Contains("Unable to retrieve remote config", log);
 		Assert.False(PlayerPrefs.HasKey("RemoteConfigPlayerKey"));
 
@@ -126,8 +129,8 @@ public class GameTests
 		Assert.Contains("[billing] shut down", log);
 		Assert.Contains("[quit]", log);
 
-		game.The.StartJumpGame(Characters.The().ownedHead);
-		Run("wait 1");
+		Start();
+		Run("wait 5\ntapon helpButton\nwait 1\ntapon moveButton1\nwait 5\ntapon moveButton3\nwait 5");
 		Assert.IsType<JumpScreen>(game.CurrentScreen);
 		Run("key escape\nwait 1");
 		Assert.IsType<HomeScreen>(game.CurrentScreen);

@@ -42,6 +42,7 @@ public class UITests
 		Assert.Contains("Heart_LevelText (250,150,128,96) \"2\"", Program.Command("screen"));
 		Program.Command("tapon Demo_Checkbox");
 		Program.Command("tapon Stats_ButtonAdd");
+		Program.Command("wait 0.1");
 		Assert.Contains("\"4\"", Program.Command("screen"));
 	}
 
@@ -125,66 +126,66 @@ public class UITests
 		Assert.Null(UISystem.CreateControl<UIControl>("noSuchTemplate"));
 	}
 
+	// asks a button everything once a frame, as a screen does, before UISystem.Update
+	public class Probe : MonoBehaviour
+	{
+		public static UIControl_Button button;
+		public static string log;
+
+		void Start()
+		{
+			UISystem.Initialise();
+			button = new UIControl_Button();
+			button.SetDimensions(new Rect(100, 100, 50, 50));
+			UISystem.AddControl(button);
+			log = "";
+		}
+
+		void Update()
+		{
+			bool[] asked = { button.IsPressed(), button.IsPressedOnce(), button.IsPressedOnce(), button.Clicked(), button.ClickedOnce(), button.ClickedOnce() };
+			foreach (bool b in asked)
+				log += b ? "1" : "0";
+			log += " ";
+			UISystem.Update();
+		}
+	}
+
+	static string Frames(params System.Action[] steps)
+	{
+		Probe.log = "";
+		foreach (System.Action step in steps)
+		{
+			step();
+			Player.Frame();
+		}
+		return Probe.log.Trim();
+	}
+
 	[Fact]
 	public void PressAndClickFollowThePointer()
 	{
 		PlayerPrefs.DeleteAll();
-		Program.Start("--start", "UISystemDemo");
+		Player.Start<Probe>();
 		Player.Frame();
-		UIControl_Button b = (UIControl_Button)UISystem.GetControlByName("Stats_ButtonAdd");
-		Vector2 inside = b.rect.center;
+		System.Action inside = () => Player.PointerDown(120, 120);
+		System.Action outside = () => Player.PointerDown(10, 10);
+		System.Action up = () => Player.PointerUp();
+		System.Action none = () => { };
 
-		Player.PointerDown(inside.x, inside.y);
-		Player.Frame();
-		Assert.True(b.IsPressed());
-		Assert.True(b.IsPressedOnce());
-		Assert.False(b.IsPressedOnce());
-		Assert.False(b.Clicked());
-		Player.Frame();
-		Assert.True(b.IsPressed());
-		Assert.False(b.IsPressedOnce());
-		Player.PointerUp();
-		Player.Frame();
-		Assert.False(b.IsPressed());
-		Assert.True(b.Clicked());
-		Assert.True(b.Clicked());
-		Assert.True(b.ClickedOnce());
-		Assert.False(b.ClickedOnce());
-		Player.Frame();
-		Assert.False(b.Clicked());
-
+		// pressed while down inside, once per press; clicked in the frame of the release, once for ClickedOnce
+		Assert.Equal("110000 100000 000110 000000", Frames(inside, none, up, none));
 		// a press that began outside, or ends outside, is no click
-		Player.PointerDown(0, 0);
-		Player.Frame();
-		Assert.False(b.IsPressedOnce());
-		Player.PointerDown(inside.x, inside.y);
-		Player.Frame();
-		Assert.True(b.IsPressed());
-		Assert.False(b.IsPressedOnce());
-		Player.PointerUp();
-		Player.Frame();
-		Assert.False(b.Clicked());
-		Player.PointerDown(inside.x, inside.y);
-		Player.Frame();
-		Player.PointerDown(0, 0);
-		Player.PointerUp();
-		Player.Frame();
-		Assert.False(b.Clicked());
-
+		Assert.Equal("000000 100000 000000", Frames(outside, inside, up));
+		Assert.Equal("110000 000000", Frames(inside, () => { outside(); up(); }));
 		// hidden or detached buttons do not respond
-		b.SetVisible(false);
-		Player.PointerDown(inside.x, inside.y);
-		Player.Frame();
-		Assert.False(b.IsPressed());
-		Player.PointerUp();
-		b.SetVisible(true);
-		UISystem.RemoveControl(b);
-		Player.PointerDown(inside.x, inside.y);
-		Player.Frame();
-		Player.PointerUp();
-		Player.Frame();
-		Assert.False(b.Clicked());
-		Assert.True(b.Collide(inside));
+		Probe.button.SetVisible(false);
+		Assert.Equal("100000 000000 000000 000000", Frames(none, inside, none, up));
+		Probe.button.SetVisible(true);
+		UISystem.RemoveControl(Probe.button);
+		Assert.Equal("000000 000000 000000", Frames(none, inside, up));
+		Assert.True(Probe.button.Collide(new Vector2(149, 149)));
+		Assert.False(Probe.button.Collide(new Vector2(150, 120)));
 	}
 
 	[Fact]

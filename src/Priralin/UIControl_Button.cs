@@ -2,13 +2,12 @@ using UnityEngine;
 
 namespace Priralin
 {
-	// Input state as of the last UISystem.Update, which calls Press for attached, visible buttons.
+	// Reads the engine's input when asked; UISystem.Update marks the attached, visible buttons
+	// (Press) and remembers which of them a press began inside.
 	public class UIControl_Button : UIControl
 	{
 		int frame = -1;
 		bool began;
-		bool pressed;
-		bool clicked;
 		bool pressUsed;
 		bool clickUsed;
 
@@ -17,46 +16,44 @@ namespace Priralin
 			return rect.Contains(p);
 		}
 
-		public void Press(bool down, bool held, bool up, Vector2 p)
+		static Vector2 Pointer()
 		{
-			bool inside = Collide(p);
+			return new Vector2(Input.mousePosition.x, Screen.height - Input.mousePosition.y);
+		}
+
+		public void Press()
+		{
 			if (frame != UISystem.frame - 1)
-				began = false;
+				began = pressUsed = clickUsed = false;
 			frame = UISystem.frame;
-			clicked = false;
-			if (down)
-			{
+			bool inside = Collide(Pointer());
+			if (Input.GetMouseButtonDown(0))
 				began = inside;
-				pressUsed = false;
-			}
-			if (up)
+			if (Input.GetMouseButtonUp(0))
 			{
-				clicked = began && inside;
-				clickUsed = false;
-				began = false;
-				if (clicked)
+				if (began && inside)
 					OnClick();
+				began = pressUsed = clickUsed = false;
 			}
-			pressed = held && inside;
 		}
 
 		protected virtual void OnClick()
 		{
 		}
 
-		bool Current()
+		bool Began()
 		{
-			return frame == UISystem.frame;
+			return began || (Input.GetMouseButtonDown(0) && Collide(Pointer()));
 		}
 
 		public bool IsPressed()
 		{
-			return Current() && pressed;
+			return frame == UISystem.frame && Input.GetMouseButton(0) && Collide(Pointer());
 		}
 
 		public bool IsPressedOnce()
 		{
-			if (!Current() || !pressed || !began || pressUsed)
+			if (!IsPressed() || !Began() || pressUsed)
 				return false;
 			pressUsed = true;
 			return true;
@@ -64,12 +61,12 @@ namespace Priralin
 
 		public bool Clicked()
 		{
-			return Current() && clicked;
+			return frame == UISystem.frame && Input.GetMouseButtonUp(0) && began && Collide(Pointer());
 		}
 
 		public bool ClickedOnce()
 		{
-			if (!Current() || !clicked || clickUsed)
+			if (!Clicked() || clickUsed)
 				return false;
 			clickUsed = true;
 			return true;

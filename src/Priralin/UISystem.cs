@@ -93,26 +93,22 @@ namespace Priralin
 			List<UIControl> roots = new List<UIControl>(controls);
 			if (game.The != null && game.The.ui != null)
 				roots.Insert(0, game.The.ui);
-			bool down = Input.GetMouseButtonDown(0);
-			bool held = Input.GetMouseButton(0);
-			bool up = Input.GetMouseButtonUp(0);
-			Vector2 p = new Vector2(Input.mousePosition.x, Screen.height - Input.mousePosition.y);
 			foreach (UIControl root in roots)
 			{
 				root.Realign();
-				Press(root, down, held, up, p);
+				Press(root);
 			}
 		}
 
-		static void Press(UIControl c, bool down, bool held, bool up, Vector2 p)
+		static void Press(UIControl c)
 		{
 			if (!c.visible)
 				return;
 			UIControl_Button button = c as UIControl_Button;
 			if (button != null)
-				button.Press(down, held, up, p);
+				button.Press();
 			foreach (UIControl child in c.children.ToArray())
-				Press(child, down, held, up, p);
+				Press(child);
 		}
 	}
 }

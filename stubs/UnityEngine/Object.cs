@@ -3,7 +3,6 @@ namespace UnityEngine
 {
 	public class Object
 	{
-		public string name;
 	}
 
 	public class MonoBehaviour : Object

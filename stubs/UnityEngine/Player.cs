@@ -17,9 +17,7 @@ namespace UnityEngine
 			Input.up = false;
 			Input.keysDown.Clear();
 			Input.acceleration = new Vector3(0f, 0f, -1f);
-			Time.time = 0f;
 			Time.deltaTime = 0f;
-			Time.frameCount = 0;
 			T behaviour = new T();
 			behaviours.Add(behaviour);
 			Call(behaviour, "Awake");
@@ -31,8 +29,6 @@ namespace UnityEngine
 		public static void Frame()
 		{
 			Time.deltaTime = 1f / 30f;
-			Time.time += Time.deltaTime;
-			Time.frameCount++;
 			foreach (MonoBehaviour b in behaviours.ToArray())
 				Call(b, "Update");
 			foreach (MonoBehaviour b in behaviours.ToArray())

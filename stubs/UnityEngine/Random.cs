@@ -21,10 +21,5 @@ namespace UnityEngine
 				return min;
 			return generator.Next(min, max);
 		}
-
-		public static void InitState(int seed)
-		{
-			generator = new System.Random(seed);
-		}
 	}
 }

@@ -12,10 +12,10 @@ namespace UnityEngine
 		{
 			string file = Path.Combine(AppContext.BaseDirectory, "Resources", path + ".txt");
 			if (File.Exists(file))
-				return new TextAsset(File.ReadAllBytes(file)) { name = Path.GetFileName(path) };
+				return new TextAsset(File.ReadAllBytes(file));
 			if (path.ToLowerInvariant().Contains("sound"))
-				return new AudioClip() { name = Path.GetFileName(path) };
-			return new Texture2D(128, 128) { name = Path.GetFileName(path) };
+				return new AudioClip();
+			return new Texture2D(128, 128);
 		}
 
 		public static void UnloadAsset(Object assetToUnload)

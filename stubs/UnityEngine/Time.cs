@@ -4,7 +4,5 @@ namespace UnityEngine
 	public static class Time
 	{
 		public static float deltaTime { get; internal set; }
-		public static float time { get; internal set; }
-		public static int frameCount { get; internal set; }
 	}
 }
