@@ -124,14 +124,12 @@ public static class Program
 		return output;
 	}
 
-	// down one frame, up the next; then one more frame, in which the game sees the click
-	// (the UI library registers it at the end of the up frame)
+	// down one frame, up the next
 	static void Tap(float x, float y)
 	{
 		Player.PointerDown(x, y);
 		Player.Frame();
 		Player.PointerUp();
-		Player.Frame();
 		Player.Frame();
 	}
 

@@ -13,8 +13,6 @@ public class Character
 
 	public const float HUNGRY = 0.2f;
 
-	public const int NUM_IMAGES = Placement.NUM_IMAGES;
-
 	public CharacterType type;
 	public int charId;
 	public string name;

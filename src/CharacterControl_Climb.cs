@@ -2,8 +2,8 @@ using UnityEngine;
 
 public class CharacterControl_Climb
 {
-	public const float GRAVITY = 3.0f;
-	public const float JUMP_HEIGHT = 0.8f;
+	public const float GRAVITY = 4.0f;
+	public const float JUMP_HEIGHT = 0.55f;
 	public const float SPRING_MOD = 1.6f;
 	public const float ROCKET_SPEED = 2.0f;
 	public const float TILT_SPEED = 1.2f;

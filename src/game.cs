@@ -448,7 +448,7 @@ public class game : MonoBehaviour
 		for (int i = 0; i < stars.Length; i++)
 		{
 			stars[i] = new UISpriteHelper();
-			stars[i].AddSprite("Atlas_Stars", i < levelComplete ? "Star_" + gameIdx : "Star_Off", 5f);
+			stars[i].AddSprite("Atlas_Stars", i < levelComplete ? "Star_" + gameIdx : "Star_Off", -55f);
 		}
 		return stars;
 	}

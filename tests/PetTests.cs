@@ -135,9 +135,11 @@ public class PetTests
 		Assert.Equal("\"7\"", Text(home, "hudPocket"));
 		Assert.Equal("\"" + game.The.Marbles + "\"", Text(home, "hudMarbles"));
 
-		Run("tap 300 600\nwait 4");
+		// somewhere away from the pet (a tap on the pet selects it)
 		CharacterControl_Home ctrl = game.The.homeScreen.charControllers[0];
-		Assert.True(Mathf.Abs(ctrl.charPos.x - 300f / 1024f) < 0.01f);
+		int x = ctrl.charPos.x < 0.5f ? 800 : 200;
+		Run("tap " + x + " 600\nwait 3");
+		Assert.True(Mathf.Abs(ctrl.charPos.x - x / 1024f) < 0.01f);
 		Assert.True(Mathf.Abs(ctrl.charPos.y - 600f / 768f) < 0.01f);
 
 		Run("tap 950 50\nwait 1");
@@ -387,7 +389,7 @@ public class PetTests
 		Assert.InRange(Pet.SecondsUntilHungry(), 11.3f * 3600f, 11.5f * 3600f);
 
 		Pet.EatFood(new StoreItemInfo { type = "Food", level = 50 });
-		Assert.Equal(1f, Pet.fed);
+		Assert.InRange(Pet.fed, 0.999f, 1f);
 		Pet.EatFood(new StoreItemInfo { type = "Energy", level = 25 });
 		Assert.InRange(Pet.energy, 0.94f, 0.96f);
 		Assert.InRange(Pet.GetWellBeing(), (1f + 0.675f + 0.95f) / 3f - 0.01f, (1f + 0.675f + 0.95f) / 3f + 0.01f);

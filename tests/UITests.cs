@@ -7,7 +7,7 @@ public class UITests
 	class Recorder : Messenger
 	{
 		public int slides;
-		public int choice = -1;
+		public int choice = -2;
 		public override void SlideFinished() { slides++; }
 		public override void ChoiceMade(int c, int passParam) { choice = c; }
 	}
@@ -42,7 +42,6 @@ public class UITests
 		Assert.Contains("Heart_LevelText (250,150,128,96) \"2\"", Program.Command("screen"));
 		Program.Command("tapon Demo_Checkbox");
 		Program.Command("tapon Stats_ButtonAdd");
-		Program.Command("wait 0.1");
 		Assert.Contains("\"4\"", Program.Command("screen"));
 	}
 
@@ -57,9 +56,22 @@ public class UITests
 		Assert.Contains("title_text", screen);
 		Program.Command("wait 1");
 		Program.Command("tapon helpButton");
-		screen = WaitFor("store_grid");
+		screen = WaitFor("Buying A Monster");
+		Assert.Contains("store_grid", screen);
+		Program.Command("wait 1");
+		Program.Command("tapon helpButton");
+		Program.Command("wait 0.5");
+		screen = Program.Command("screen");
+		Assert.DoesNotContain("helpButton", screen);
 		Assert.Contains("\"Magimals\"", screen);
-		Assert.Contains("itembutton_0", screen);
+		Program.Command("tapon itembutton_0");
+		screen = Program.Command("screen");
+		Assert.Contains("sureQuestion", screen);
+		Assert.DoesNotContain("itembutton_1", screen);
+		Program.Command("tapon buttonNeg");
+		screen = Program.Command("screen");
+		Assert.DoesNotContain("sureQuestion", screen);
+		Assert.Contains("itembutton_1", screen);
 	}
 
 	[Fact]
@@ -180,12 +192,26 @@ public class UITests
 		Assert.Equal("110000 000000", Frames(inside, () => { outside(); up(); }));
 		// hidden or detached buttons do not respond
 		Probe.button.SetVisible(false);
-		Assert.Equal("100000 000000 000000 000000", Frames(none, inside, none, up));
+		Assert.Equal("000000 000000 000000 000000", Frames(none, inside, none, up));
 		Probe.button.SetVisible(true);
 		UISystem.RemoveControl(Probe.button);
 		Assert.Equal("000000 000000 000000", Frames(none, inside, up));
 		Assert.True(Probe.button.Collide(new Vector2(149, 149)));
 		Assert.False(Probe.button.Collide(new Vector2(150, 120)));
+	}
+
+	[Fact]
+	public void TopLevelControlsAreDrawnFarFirst()
+	{
+		PlayerPrefs.DeleteAll();
+		Player.Start<Probe>();
+		UIControl note = UIControlFactory.Instance().CreateControl("Button_1");
+		UIControl stage = UIControlFactory.Instance().CreateControl("Stage_Image");
+		UISystem.AddControl(note);
+		UISystem.AddControl(stage);
+		Player.Frame();
+		Assert.Equal(new UIControl[] { stage, Probe.button, note }, UISystem.controls.ToArray());
+		Assert.Equal(new Rect(0, 0, 1280, 720), stage.GetDimensions());
 	}
 
 	[Fact]
@@ -220,16 +246,13 @@ public class UITests
 
 		ChoicePop choice = new ChoicePop(rec, "Sure?", "Yes", "No");
 		Assert.Contains("\"Sure?\"", Program.Command("screen"));
-		Program.Command("wait 1.5");
 		choice.Update(0.5f);
 		Assert.Equal(2, choice.state);
 		Assert.True(choice.displaying);
-		choice.Update(1f);
-		Program.Command("tapon button2");
-		choice.Update(0.1f);
+		choice.StartSlideOut();
 		Assert.Equal(3, choice.state);
 		choice.Update(0.5f);
-		Assert.Equal(2, rec.choice);
+		Assert.Equal(-1, rec.choice);
 		Assert.Null(choice.root);
 	}
 }

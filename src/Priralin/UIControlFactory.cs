@@ -17,17 +17,17 @@ namespace Priralin
 		public UIControl CreateControl(string name)
 		{
 			if (name.StartsWith("Character") && name.Contains("_Expression"))
-				return Make(new UIControl_TextureRegion(), name, 0, 0, 256, 256, null);
+				return Make(new UIControl_TextureRegion(), name, 0, 0, 256, 256, null, 85);
 			switch (name)
 			{
-			case "Loading_Background": return Make(new UIControl_TextureRegion(), name, 0, 0, 1024, 768, null);
+			case "Loading_Background": return Make(new UIControl_TextureRegion(), name, 0, 0, 1024, 768, null, 100);
 			case "Loading_Content": return Make(new UIControl_TextWithBackground(), name, 0, 0, 90, 20, "Loading ..");
 			case "Stage_Image":
-			case "Christmas_Background":
+			case "Christmas_Background": return Make(new UIControl_TextureRegion(), name, 0, 0, 1280, 720, null, 100);
 			case "Image_Crowd1":
 			case "Image_Crowd2":
-			case "Image_Crowd3": return Make(new UIControl_TextureRegion(), name, 0, 0, 1280, 720, null);
-			case "Image_FretBoard": return Make(new UIControl_TextureRegion(), name, 0, 0, 512, 1024, null);
+			case "Image_Crowd3": return Make(new UIControl_TextureRegion(), name, 0, 0, 1280, 720, null, 90);
+			case "Image_FretBoard": return Make(new UIControl_TextureRegion(), name, 0, 0, 512, 1024, null, 80);
 			case "Image_LifeBar":
 			case "Image_BarFill": return Make(new UIControl_TextureRegion(), name, 0, 0, 256, 64, null);
 			case "Time_Display": return Make(new UIControl_TextWithBackground(), name, 0, 0, 256, 40, "");
@@ -44,7 +44,7 @@ namespace Priralin
 			case "Store_StarHighlighted_Jump":
 			case "Store_StarDisabled": return Make(new UIControl_TextureRegion(), name, 0, 0, 64, 64, null);
 			case "Store_Button_Highlight": return Make(new UIControl_TextureRegion(), name, 0, 0, 512, 128, null);
-			case "Stats_Background": return Make(new UIControl_TextureRegion(), name, 0, 0, 1024, 768, null);
+			case "Stats_Background": return Make(new UIControl_TextureRegion(), name, 0, 0, 1024, 768, null, 100);
 			case "MenuBar_MainMenuButton": return Make(new UIControl_Button(), name, 0, 0, 200, 60, null);
 			case "Stats_ButtonAdd": return Make(new UIControl_Button(), name, 100, 150, 96, 96, null);
 			case "Heart_LevelText": return Make(new UIControl_TextWithBackground(), name, 250, 150, 128, 96, "0");
@@ -53,10 +53,12 @@ namespace Priralin
 			return null;
 		}
 
-		static UIControl Make(UIControl c, string name, float x, float y, float w, float h, string text)
+		// zOffset: the backgrounds are far (drawn first)
+		static UIControl Make(UIControl c, string name, float x, float y, float w, float h, string text, float zOffset = 0)
 		{
 			c.id = name;
 			c.info.customTexture = name;
+			c.info.zOffset = zOffset;
 			c.SetDimensions(new Rect(x, y, w, h));
 			UIControl_Text t = c as UIControl_Text;
 			if (t != null)

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using LitJson;
 using UnityEngine;
 
@@ -86,18 +87,30 @@ namespace Priralin
 			return null;
 		}
 
-		// Lays out every attached control, then runs the visible buttons' input.
+		// Puts the top-level controls in drawing order (far zOffset first), lays out every
+		// attached control, then marks the visible buttons for input.
 		public static void Update()
 		{
 			frame++;
+			Sort(controls);
 			List<UIControl> roots = new List<UIControl>(controls);
 			if (game.The != null && game.The.ui != null)
+			{
+				Sort(game.The.ui.children);
 				roots.Insert(0, game.The.ui);
+			}
 			foreach (UIControl root in roots)
 			{
 				root.Realign();
 				Press(root);
 			}
+		}
+
+		static void Sort(List<UIControl> list)
+		{
+			List<UIControl> sorted = list.OrderByDescending(c => c.info.zOffset).ToList();
+			list.Clear();
+			list.AddRange(sorted);
 		}
 
 		static void Press(UIControl c)
