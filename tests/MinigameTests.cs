@@ -91,14 +91,16 @@ public class MinigameTests
 		Run("tapon moveButton1", "wait 6");
 		ClimbScreen pogo = game.The.climbScreen;
 		Assert.Same(pogo, game.CurrentScreen);
-		string powerUps = "";
-		Assert.True(PlayUntil<WinPopup>(pogo, () =>
-		{
-			powerUps += Label("upgradeText");
-			return SteerPogo(pogo);
-		}, 4000));
+		Run("wait 2");
+		Vector2 atPet = pogo.theGuy.position - new Vector2(ClimbScreen.COLLECT_WIDTH, ClimbScreen.COLLECT_WIDTH);
+		pogo.AddCollectable(atPet, ClimbScreen.COLLECTABLE_TYPE_MAGNET);
+		Player.Frame();
+		Assert.Equal("Magnet!", Label("upgradeText"));
+		Assert.True(pogo.CheckMagnetRange() > 0f);
+
+		Assert.True(PlayUntil<WinPopup>(pogo, () => SteerPogo(pogo), 4000));
 		Assert.True(pogo.xp > 0);
-		Assert.NotEqual("", powerUps);
+		Assert.True(pogo.theGuy.position.y > pogo.finishPos);
 		Assert.Contains("buttonNext", Run("wait 8", "screen"));
 
 		Run("tapon buttonNext", "wait 4", "tilt 1");
