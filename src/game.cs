@@ -138,7 +138,7 @@ public class game : MonoBehaviour
 		ChangeScreen(mallScreen, fadeIn);
 	}
 
-	public void GoToGamesRoom(int charId = StateID.NONE, bool fadeIn = false)
+	public void GoToGamesRoom(int charId = StateID.NONE, bool fadeIn = true)
 	{
 		if (charId != StateID.NONE)
 			gamesRoomScreen.forceChar = charId;

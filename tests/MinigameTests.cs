@@ -28,6 +28,15 @@ public class MinigameTests
 		return label == null ? null : label.text;
 	}
 
+	// taps the popup's button (again while it waits for its presents or an ad) until the popup goes
+	static void TapUntilGone(CompetitionScreen screen, string id)
+	{
+		SlideOn pop = screen.infoPop;
+		for (int i = 0; i < 120 && screen.infoPop == pop; i++)
+			Run(pop.state == SlideOn.STATE_SHOWN ? "tapon " + id : "", "wait 0.5");
+		Assert.NotSame(pop, screen.infoPop);
+	}
+
 	// plays frames until the screen shows a popup of type T, tapping Continue on a fall when goOn
 	static bool PlayUntil<T>(CompetitionScreen screen, System.Func<string> move, int frames, bool goOn = true)
 	{
@@ -35,8 +44,8 @@ public class MinigameTests
 		{
 			if (screen.infoPop is T)
 				return true;
-			if (goOn && screen.infoPop is ContinuePopup && ((ContinuePopup)screen.infoPop).displaying && screen.infoPop.state == 2)
-				Run("wait 1", "tapon buttonCont");
+			if (goOn && screen.infoPop is ContinuePopup)
+				TapUntilGone(screen, "buttonCont");
 			else if (screen.infoPop == null && screen.mainPop == null && move != null)
 				Program.Command(move());
 			Player.Frame();
@@ -101,9 +110,11 @@ public class MinigameTests
 		Assert.True(PlayUntil<WinPopup>(pogo, () => SteerPogo(pogo), 4000));
 		Assert.True(pogo.xp > 0);
 		Assert.True(pogo.theGuy.position.y > pogo.finishPos);
-		Assert.Contains("buttonNext", Run("wait 8", "screen"));
+		Assert.Contains("buttonNext", Run("wait 1", "screen"));
 
-		Run("tapon buttonNext", "wait 4", "tilt 1");
+		TapUntilGone(pogo, "buttonNext");
+		Run("wait 4", "tilt 1");
+		Assert.Equal(2, pogo.progress.currentLevel);
 		Assert.True(PlayUntil<ContinuePopup>(pogo, null, 300, false));
 	}
 
@@ -115,7 +126,8 @@ public class MinigameTests
 		JumpScreen skate = game.The.jumpScreen;
 		Assert.Same(skate, game.CurrentScreen);
 		Assert.True(PlayUntil<ContinuePopup>(skate, null, 600, false));
-		Run("wait 2", "tapon buttonRetry", "wait 3");
+		TapUntilGone(skate, "buttonRetry");
+		Run("wait 3");
 		Assert.True(PlayUntil<WinPopup>(skate, () => TapAtGaps(skate), 4000));
 		Assert.True(skate.theGuy.position.x > skate.finishPos);
 	}
@@ -165,7 +177,7 @@ public class MinigameTests
 		Assert.Contains("WHOOPS WRONG MOVE!", Run(TapMonster(memory, wrong), "wait 0.5", "screen"));
 		Assert.True(PlayUntil<ContinuePopup>(memory, null, 300, false));
 
-		Run("wait 2", "tapon buttonCont", "wait 1");
+		TapUntilGone(memory, "buttonCont");
 		Assert.True(PlayUntil<WinPopup>(memory, () => TapNextMonster(memory), 6000, false));
 		Assert.True(memory.runLength > runLength);
 	}
@@ -180,9 +192,73 @@ public class MinigameTests
 		Assert.True(PlayUntil<ContinuePopup>(music, null, 1200, false));
 		Assert.Contains("Cross_Image", Run("screen"));
 
-		Run("wait 2", "tapon buttonRetry", "wait 3");
+		TapUntilGone(music, "buttonRetry");
+		Run("wait 3");
 		Assert.True(PlayUntil<WinPopup>(music, TapArrivedNote, 4000, false));
 		Assert.True(music.xp > 20);
 		Assert.True(music.goScore > music.aimTime);
+	}
+
+	[Fact]
+	public void WinPopupFillsTheXPBarOpensPresentsLevelsUpAndGoesHome()
+	{
+		NewUserInGamesRoom();
+		Run("tapon moveButton2", "wait 2");
+		SimonScreen memory = game.The.simonScreen;
+		Character rex = memory.theChar;
+		rex.xp = game.CalcXPTargetFromLevel(rex.level) - 1;
+		int stats = rex.strength + rex.intelligence + rex.agility + rex.confidence;
+		int marbles = game.The.Marbles;
+		int piggies = game.Piggies;
+		Assert.True(PlayUntil<WinPopup>(memory, () => TapNextMonster(memory), 6000, false));
+		memory.presentsCollected = 2;
+
+		string seen = "";
+		WinPopup win = (WinPopup)memory.infoPop;
+		for (int i = 0; i < 900 && !win.displaying; i++)
+			seen += Run("wait 0.2", "screen");
+		Assert.Contains("progressBarSide", seen);
+		Assert.Contains("\"Level 2\"", seen);
+		Assert.Contains("winLevel", seen);
+		Assert.Equal(2, rex.level);
+		Assert.Equal(stats + RemoteConfig.data.statsPerLevel, rex.strength + rex.intelligence + rex.agility + rex.confidence);
+		Assert.True(game.The.Marbles > marbles);
+		Assert.Matches("win(Marbles|Piggies|Item)", seen);
+
+		TapUntilGone(memory, "buttonHome");
+		Assert.Contains("gamesRoot", Run("wait 3", "screen"));
+		Assert.Contains("Level Reached: 2", Run("tapon buttonCorner", "wait 1", "tapon tab1", "wait 1", "screen"));
+	}
+
+	[Fact]
+	public void ContinueSpendsAPiggyOrOpensTheBankRetryAndHome()
+	{
+		NewUserInGamesRoom();
+		Run("tapon moveButton3", "wait 6");
+		JumpScreen skate = game.The.jumpScreen;
+		int piggies = game.Piggies;
+		Assert.True(PlayUntil<ContinuePopup>(skate, null, 600, false));
+		TapUntilGone(skate, "buttonCont");
+		Assert.Equal(piggies - 1, game.Piggies);
+		float x = skate.theGuy.position.x;
+		Run("wait 1");
+		Assert.Null(skate.infoPop);
+		Assert.True(skate.theGuy.position.x > x);
+
+		game.Piggies = 0;
+		Assert.True(PlayUntil<ContinuePopup>(skate, null, 900, false));
+		Run("wait 2", "tapon buttonCont", "wait 1");
+		Assert.IsType<MoneyStore>(skate.mainPop);
+		Assert.Equal(0, game.Piggies);
+		Run("tapon closeButton", "wait 1");
+		Assert.Null(skate.mainPop);
+
+		TapUntilGone(skate, "buttonRetry");
+		Run("wait 3");
+		Assert.Equal(1, skate.progress.currentLevel);
+		Assert.True(skate.theGuy.position.x < 2f);
+		Assert.True(PlayUntil<ContinuePopup>(skate, null, 900, false));
+		TapUntilGone(skate, "buttonHome");
+		Assert.Contains("gamesRoot", Run("wait 3", "screen"));
 	}
 }
