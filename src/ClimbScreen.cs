@@ -925,15 +925,15 @@ public class ClimbScreen : CompetitionScreen
 
 	public override bool Update(float elapsed)
 	{
-		if (infoPop != null)
-		{
-			theGuy.PausedUpdate();
-			infoPop.Update(elapsed);
-		}
-		else if (mainPop != null)
+		if (mainPop != null)
 		{
 			theGuy.PausedUpdate();
 			mainPop.Update(elapsed);
+		}
+		else if (infoPop != null)
+		{
+			theGuy.PausedUpdate();
+			infoPop.Update(elapsed);
 		}
 		else
 		{

@@ -172,7 +172,11 @@ public class MinigameTests
 		int runLength = memory.runLength;
 
 		for (int i = 0; i < 600 && (memory.state != SimonScreen.STATE_USERPLAY || memory.infoPop != null); i++)
+		{
 			Player.Frame();
+			if (memory.state == SimonScreen.STATE_PLAYBACK && memory.currentRunPos >= 0)
+				Assert.True(memory.characters[memory.runChars[memory.currentRunPos]].moving);
+		}
 		int wrong = (memory.runChars[0] + 1) % memory.numCharacters;
 		Assert.Contains("WHOOPS WRONG MOVE!", Run(TapMonster(memory, wrong), "wait 0.5", "screen"));
 		Assert.True(PlayUntil<ContinuePopup>(memory, null, 300, false));
@@ -260,5 +264,180 @@ public class MinigameTests
 		Assert.True(PlayUntil<ContinuePopup>(skate, null, 900, false));
 		TapUntilGone(skate, "buttonHome");
 		Assert.Contains("gamesRoot", Run("wait 3", "screen"));
+	}
+
+	// rules: a game started on a temporary pet (as Memory makes them), its controller stepped by hand
+	const float DT = 1f / 30f;
+
+	static Character TempPet()
+	{
+		PlayerPrefs.DeleteAll();
+		Program.Start();
+		Run("wait 5");
+		return new Character(Characters.The().types[0], -1, "temp");
+	}
+
+	static ClimbScreen NewPogo()
+	{
+		Character pet = TempPet();
+		ClimbScreen pogo = game.The.climbScreen;
+		pogo.NewGame(pet);
+		pogo.ClearPlatforms();
+		pogo.AddPlatform(new Vector2(0.4f, 1f));
+		return pogo;
+	}
+
+	static JumpScreen NewSkate()
+	{
+		Character pet = TempPet();
+		JumpScreen skate = game.The.jumpScreen;
+		skate.NewGame(pet);
+		skate.ClearPlatforms();
+		skate.AddPlatform(new Vector2(0.1f, 0.1f));
+		skate.AddPlatform(new Vector2(0.1f + JumpScreen.PLATFORM_WIDTH, 0.1f));
+		return skate;
+	}
+
+	[Fact]
+	public void PogoLandsOnlyFallingOntoAPlatformTopAndBouncesBack()
+	{
+		ClimbScreen pogo = NewPogo();
+		CharacterControl_Climb guy = pogo.theGuy;
+		float top = 1f + guy.halfSize;
+
+		guy.position = new Vector2(0.45f, top + 0.02f);
+		guy.velocity = new Vector2(0f, -1f);
+		guy.Update(DT);
+		Assert.Equal(top, guy.position.y, 4);
+		Assert.Equal(guy.JumpSpeed(), guy.velocity.y, 4);
+
+		guy.position = new Vector2(0.45f, top - 0.02f);
+		guy.velocity = new Vector2(0f, 1f);
+		guy.Update(DT);
+		Assert.True(guy.velocity.y < 1f);
+		Assert.True(guy.position.y > top - 0.02f);
+
+		guy.position = new Vector2(0.9f, top + 0.02f);
+		guy.velocity = new Vector2(0f, -1f);
+		guy.Update(DT);
+		Assert.True(guy.position.y < top);
+		Assert.True(guy.velocity.y < 0f);
+	}
+
+	[Fact]
+	public void PogoTiltMovesItSidewaysAndTheBounceGrowsWithStrengthSpringRocketAndJumpMod()
+	{
+		ClimbScreen pogo = NewPogo();
+		CharacterControl_Climb guy = pogo.theGuy;
+		guy.position = new Vector2(0.5f, 2f);
+		guy.velocity = Vector2.zero;
+		Player.Tilt(1f);
+		guy.Update(DT);
+		Player.Tilt(0f);
+		Assert.Equal(0.5f + CharacterControl_Climb.TILT_SPEED * DT, guy.position.x, 4);
+		Assert.Equal(guy.position.y, guy.checkHeight);
+
+		float jump = guy.JumpSpeed();
+		pogo.theChar.strength += 10;
+		Assert.True(guy.JumpSpeed() > jump);
+		jump = guy.JumpSpeed();
+		pogo.currentUpgrades[ClimbScreen.UPGRADE_TYPE_SPRING] = new Collectable(ClimbScreen.COLLECTABLE_TYPE_SPRING, pogo);
+		Assert.Equal(jump * Mathf.Sqrt(CharacterControl_Climb.SPRING_MOD), guy.JumpSpeed(), 3);
+
+		guy.StartJump();
+		guy.jumpMod = 4f;
+		guy.Update(DT);
+		Assert.Equal(2f * guy.JumpSpeed() - CharacterControl_Climb.GRAVITY * DT, guy.velocity.y, 3);
+		Assert.Equal(1f, guy.jumpMod);
+
+		pogo.currentUpgrades[ClimbScreen.UPGRADE_TYPE_HIGH] = new Collectable(ClimbScreen.COLLECTABLE_TYPE_HIGH, pogo);
+		guy.velocity = new Vector2(0f, -1f);
+		guy.Update(DT);
+		Assert.Equal(CharacterControl_Climb.ROCKET_SPEED, guy.velocity.y);
+	}
+
+	[Fact]
+	public void SkateRunsToItsAimSpeedLandsOnPlatformsAndJumpsOnlyFromThemOrWithExtraJumps()
+	{
+		JumpScreen skate = NewSkate();
+		CharacterControl_Jump guy = skate.theGuy;
+		guy.aimSpeed = 0.5f;
+		guy.position = new Vector2(0.2f, 0.1f + guy.halfSize + 0.02f);
+		guy.velocity = new Vector2(0f, -1f);
+		guy.Update(DT);
+		Assert.True(guy.onPlatform);
+		Assert.Equal(0.1f + guy.halfSize, guy.position.y, 4);
+		for (int i = 0; i < 60; i++)
+			guy.Update(DT);
+		Assert.Equal(0.5f, guy.velocity.x, 4);
+		Assert.False(guy.onPlatform);
+
+		Assert.False(guy.TryJump());
+		skate.currentUpgrades[JumpScreen.UPGRADE_TYPE_TRIPPLE] = new Collectable(JumpScreen.COLLECTABLE_TYPE_TRIPPLE, skate);
+		Assert.Equal(1, skate.ExtraJumps());
+		Assert.True(guy.TryJump());
+		Assert.Equal(guy.JumpSpeed(), guy.velocity.y);
+		Assert.False(guy.TryJump());
+
+		guy.position = new Vector2(0.2f, 0.1f + guy.halfSize + 0.02f);
+		guy.velocity = new Vector2(0.5f, -1f);
+		guy.Update(DT);
+		Assert.True(guy.TryJump());
+		Assert.False(guy.onPlatform);
+
+		float jump = guy.JumpSpeed();
+		skate.currentUpgrades[JumpScreen.UPGRADE_TYPE_SPRING] = new Collectable(JumpScreen.COLLECTABLE_TYPE_SPRING, skate);
+		Assert.Equal(jump * Mathf.Sqrt(CharacterControl_Jump.SPRING_MOD), guy.JumpSpeed(), 3);
+		skate.theChar.agility += 10;
+		Assert.True(guy.JumpSpeed() > jump * Mathf.Sqrt(CharacterControl_Jump.SPRING_MOD));
+	}
+
+	[Fact]
+	public void StarCountsGrowWithTheBestScoresUpToThree()
+	{
+		float height = game.HeightPerStar(0) * ClimbScreen.SCORE_MULT;
+		Assert.Equal(0, game.CalcStarCountHeight(0f, 0));
+		Assert.Equal(1, game.CalcStarCountHeight(height / 3f + 0.1f, 0));
+		Assert.Equal(3, game.CalcStarCountHeight(height * 2f, 0));
+		Assert.Equal(2, game.CalcStarCountDist(game.DistPerStar(0) * 0.7f, 0));
+		Assert.Equal(0, game.CalcStarCountTime(29f, 0));
+		Assert.Equal(3, game.CalcStarCountTime(95f, 0));
+		Assert.Equal(1, game.CalcStarCountSimon(5f, 0));
+	}
+
+	[Fact]
+	public void EveryTuneLoadsWithItsButtonsInTimeAndANoteForEachPressedButton()
+	{
+		TempPet();
+		for (int t = 0; t <= 10; t++)
+		{
+			game.The.singScreen.LoadButtons("Tunes/TuneButtons" + t, 0f);
+			using (System.IO.StreamReader r = TextAssetStreamReader.Create("Tunes/TuneButtons" + t))
+			{
+				r.ReadLine();
+				float total = float.Parse(r.ReadLine(), System.Globalization.CultureInfo.InvariantCulture);
+				r.ReadLine();
+				int count = int.Parse(r.ReadLine());
+				Assert.InRange(count, 8, 40);
+				float last = -1f;
+				for (int b = 0; b < count; b++)
+				{
+					r.ReadLine();
+					float time = float.Parse(r.ReadLine(), System.Globalization.CultureInfo.InvariantCulture);
+					Assert.InRange(time, last + 0.01f, total - 0.01f);
+					last = time;
+					r.ReadLine();
+					string pressed = r.ReadLine();
+					Assert.Matches("^[01]{4}$", pressed);
+					Assert.Contains("1", pressed);
+					r.ReadLine();
+					foreach (char c in pressed)
+						if (c == '1')
+							Assert.InRange(int.Parse(r.ReadLine()), -12, 24);
+				}
+				Assert.Null(r.ReadLine());
+			}
+		}
+		game.The.singScreen.LoadAllButtons("Tunes/TuneButtons", 11, 0f);
 	}
 }
