@@ -1,4 +1,4 @@
-// Stand-in for the analytics service (Flurry-style event logging): prints each event.
+// Stand-in for the analytics service: prints each event.
 using System.Collections.Generic;
 
 public static class Analytics

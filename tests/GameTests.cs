@@ -1,53 +1,18 @@
-using System;
-using System.IO;
 using UnityEngine;
 using Xunit;
 
 public class GameTests
 {
-	// runs host commands, one a line; returns everything printed meanwhile (the game's log too)
-	static string Run(string script)
-	{
-		TextWriter old = Console.Out;
-		StringWriter log = new StringWriter();
-		Console.SetOut(log);
-		try
-		{
-			foreach (string line in script.Split('\n'))
-				Program.Command(line);
-		}
-		finally
-		{
-			Console.SetOut(old);
-		}
-		return log.ToString();
-	}
-
-	// the host's start, its log left out
-	static void Start()
-	{
-		TextWriter old = Console.Out;
-		Console.SetOut(TextWriter.Null);
-		try
-		{
-			Program.Start();
-		}
-		finally
-		{
-			Console.SetOut(old);
-		}
-	}
-
 	static int Today { get { return game.GetDaysFromTick(); } }
 
 	// a player with one pet, started again: the loading screen is over (past the daily reward) and the game is at home
 	static void StartAtHomeWithAPet()
 	{
-		Start();
+		Play.Start();
 		game.CreateNewCharacter(0, "Bob");
 		PlayerPrefs.SetInt("DailyRewards_LastDay", Today);
-		Start();
-		Run("wait 5");
+		Play.Start();
+		Play.Run("wait 5");
 		Assert.IsType<HomeScreen>(game.CurrentScreen);
 	}
 
@@ -57,19 +22,19 @@ public class GameTests
 	public void NewPlayerGetsDayOneRewardThenTheMallAndPetStore()
 	{
 		PlayerPrefs.DeleteAll();
-		Start();
-		Assert.Contains("\"Loading ..\"", Run("wait 1\nscreen"));
-		string reward = Run("wait 3\nscreen");
+		Play.Start();
+		Assert.Contains("\"Loading ..\"", Play.Run("wait 1\nscreen"));
+		string reward = Play.Run("wait 3\nscreen");
 		Assert.Contains("\"Day 1\"", reward);
 		Assert.Contains("\"5 x 1 = 5\"", reward);
 		int before = game.The.Marbles;
-		Run("tapon rewardButton");
+		Play.Run("tapon rewardButton");
 		Assert.Equal(before + 5, game.The.Marbles);
 		Assert.Equal(RemoteConfig.data.startMarbles + 5, game.The.Marbles);
-		string mall = Run("wait 3\nscreen");
+		string mall = Play.Run("wait 3\nscreen");
 		Assert.IsType<MallScreen>(game.CurrentScreen);
 		Assert.Contains("Welcome To", mall);
-		Run("tapon helpButton\nwait 3");
+		Play.Run("tapon helpButton\nwait 3");
 		Assert.IsType<PetStore>(game.CurrentScreen.mainPop);
 	}
 
@@ -77,36 +42,36 @@ public class GameTests
 	public void DailyRewardOncePerDayAndCountsConsecutiveDays()
 	{
 		PlayerPrefs.DeleteAll();
-		Start();
-		Run("wait 4\ntapon rewardButton\nwait 1");
-		Start();
-		Assert.DoesNotContain("rewardButton", Run("wait 4\nscreen"));
+		Play.Start();
+		Play.Run("wait 4\ntapon rewardButton\nwait 1");
+		Play.Start();
+		Assert.DoesNotContain("rewardButton", Play.Run("wait 4\nscreen"));
 
 		PlayerPrefs.SetInt("DailyRewards_LastDay", Today - 1);
-		Start();
-		string second = Run("wait 4\nscreen");
+		Play.Start();
+		string second = Play.Run("wait 4\nscreen");
 		Assert.Contains("\"Day 2\"", second);
 		int before = game.The.Marbles;
-		Run("tapon rewardButton");
+		Play.Run("tapon rewardButton");
 		Assert.Equal(before + 10, game.The.Marbles);
 
 		PlayerPrefs.SetInt("DailyRewards_LastDay", Today - 2);
-		Start();
-		Assert.Contains("\"Day 1\"", Run("wait 4\nscreen"));
+		Play.Start();
+		Assert.Contains("\"Day 1\"", Play.Run("wait 4\nscreen"));
 	}
 
 	[Fact]
 	public void RemoteConfigUnreachableRunsOnLocalDataAndStoredConfigWins()
 	{
 		PlayerPrefs.DeleteAll();
-		Start();
+		Play.Start();
 		Assert.Equal(100, RemoteConfig.data.startMarbles);
 		string log = "";
 		// the request runs in real time
 		for (int i = 0; i < 150 && !log.Contains("Unable to retrieve remote config"); i++)
 		{
 			System.Threading.Thread.Sleep(100);
-			log += Run("wait 0.1");
+			log += Play.Run("wait 0.1");
 		}
 		Assert.Contains("Unable to retrieve remote config", log);
 		Assert.False(PlayerPrefs.HasKey("RemoteConfigPlayerKey"));
@@ -114,7 +79,7 @@ public class GameTests
 		PlayerPrefs.DeleteAll();
 		string json = Content.LoadText("AppEngineProject/content/data").Replace("\"startMarbles\": 100", "\"startMarbles\": 321");
 		PlayerPrefs.SetString("RemoteConfigPlayerKey", json);
-		Start();
+		Play.Start();
 		Assert.Equal(321, RemoteConfig.data.startMarbles);
 		Assert.Equal(321, game.The.Marbles);
 	}
@@ -125,14 +90,14 @@ public class GameTests
 		PlayerPrefs.DeleteAll();
 		InAppPurchaseManager.Reset();
 		StartAtHomeWithAPet();
-		string log = Run("key escape");
+		string log = Play.Run("key escape");
 		Assert.Contains("[billing] shut down", log);
 		Assert.Contains("[quit]", log);
 
-		Start();
-		Run("wait 5\ntapon helpButton\nwait 1\ntapon moveButton1\nwait 5\ntapon moveButton3\nwait 5");
+		Play.Start();
+		Play.Run("wait 5\ntapon helpButton\nwait 1\ntapon moveButton1\nwait 5\ntapon moveButton3\nwait 5");
 		Assert.IsType<JumpScreen>(game.CurrentScreen);
-		Run("key escape\nwait 1");
+		Play.Run("key escape\nwait 1");
 		Assert.IsType<HomeScreen>(game.CurrentScreen);
 		InAppPurchaseManager.Reset();
 	}
@@ -144,13 +109,13 @@ public class GameTests
 		InAppPurchaseManager.Reset();
 		string json = Content.LoadText("AppEngineProject/content/data").Replace("\"homeAdsGoogle\": 4", "\"homeAdsGoogle\": 1").Replace("\"homeAdsOffsetGoogle\": 2", "\"homeAdsOffsetGoogle\": 0");
 		PlayerPrefs.SetString("RemoteConfigPlayerKey", json);
-		Start();
-		Assert.Contains("[ad] fullscreen", Run("wait 4\ntapon rewardButton\nwait 2"));
+		Play.Start();
+		Assert.Contains("[ad] fullscreen", Play.Run("wait 4\ntapon rewardButton\nwait 2"));
 
 		InAppPurchaseManager.Get().RecordPurchase("com.priralin.minimonsters.iap0");
 		PlayerPrefs.SetInt("DailyRewards_LastDay", Today);
-		Start();
-		Assert.DoesNotContain("[ad] fullscreen", Run("wait 6"));
+		Play.Start();
+		Assert.DoesNotContain("[ad] fullscreen", Play.Run("wait 6"));
 		InAppPurchaseManager.Reset();
 	}
 
@@ -158,14 +123,14 @@ public class GameTests
 	public void NotificationsAreRescheduledWhenLoadingEnds()
 	{
 		PlayerPrefs.DeleteAll();
-		Start();
+		Play.Start();
 		game.CreateNewCharacter(0, "Bob");
 		game.CreateNewCharacter(1, "Ann");
 		PlayerPrefs.SetInt("DailyRewards_LastDay", Today);
-		Start();
-		string loading = Run("wait 3");
+		Play.Start();
+		string loading = Play.Run("wait 3");
 		Assert.DoesNotContain("[notification]", loading);
-		string log = Run("wait 2");
+		string log = Play.Run("wait 2");
 		Assert.Contains("Bob is hungry", log);
 		Assert.Contains("Ann is hungry", log);
 	}
@@ -199,7 +164,7 @@ public class GameTests
 	public void CanTradeWhenPiggiesInTensCoverTheShortfall()
 	{
 		PlayerPrefs.DeleteAll();
-		Start();
+		Play.Start();
 		int perTen = 10 * RemoteConfig.data.marbleExchange;
 		game.The.Marbles = 10;
 		game.Piggies = 10;
@@ -216,7 +181,7 @@ public class GameTests
 	public void AdIntervalsFollowRemoteConfig()
 	{
 		PlayerPrefs.DeleteAll();
-		Start();
+		Play.Start();
 		ConfigData data = RemoteConfig.data;
 
 		// the return ad: every returnAdsGoogle-th return from a game

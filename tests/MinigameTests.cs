@@ -8,18 +8,10 @@ public class MinigameTests
 	static void NewUserInGamesRoom()
 	{
 		PlayerPrefs.DeleteAll();
-		Program.Start();
-		Run("wait 5", "tapon rewardButton", "wait 3", "tapon helpButton", "wait 2", "tapon helpButton", "wait 1",
-			"tapon item_press", "wait 1", "tapon buttonPos", "wait 1", "answer Rex", "wait 3",
-			"tapon moveButton0", "wait 6", "tapon helpButton", "wait 2", "tapon moveButton1", "wait 6");
-	}
-
-	static string Run(params string[] lines)
-	{
-		string output = "";
-		foreach (string line in lines)
-			output = Program.Command(line);
-		return output;
+		Play.Start();
+		Play.Run("wait 5\ntapon rewardButton\nwait 3\ntapon helpButton\nwait 2\ntapon helpButton\nwait 1\n"
+			+ "tapon item_press\nwait 1\ntapon buttonPos\nwait 1\nanswer Rex\nwait 3\n"
+			+ "tapon moveButton0\nwait 6\ntapon helpButton\nwait 2\ntapon moveButton1\nwait 6");
 	}
 
 	static string Label(string id)
@@ -33,7 +25,7 @@ public class MinigameTests
 	{
 		SlideOn pop = screen.infoPop;
 		for (int i = 0; i < 120 && screen.infoPop == pop; i++)
-			Run(pop.state == SlideOn.STATE_SHOWN ? "tapon " + id : "", "wait 0.5");
+			Play.Run((pop.state == SlideOn.STATE_SHOWN ? "tapon " + id : "") + "\nwait 0.5");
 		Assert.NotSame(pop, screen.infoPop);
 	}
 
@@ -47,7 +39,7 @@ public class MinigameTests
 			if (goOn && screen.infoPop is ContinuePopup)
 				TapUntilGone(screen, "buttonCont");
 			else if (screen.infoPop == null && screen.mainPop == null && move != null)
-				Program.Command(move());
+				Play.Run(move());
 			Player.Frame();
 		}
 		return screen.infoPop is T;
@@ -97,10 +89,10 @@ public class MinigameTests
 	public void PogoTiltingClimbsToTheStarLineAndATiltOffFalls()
 	{
 		NewUserInGamesRoom();
-		Run("tapon moveButton1", "wait 6");
+		Play.Run("tapon moveButton1\nwait 6");
 		ClimbScreen pogo = game.The.climbScreen;
 		Assert.Same(pogo, game.CurrentScreen);
-		Run("wait 2");
+		Play.Run("wait 2");
 		Vector2 atPet = pogo.theGuy.position - new Vector2(ClimbScreen.COLLECT_WIDTH, ClimbScreen.COLLECT_WIDTH);
 		pogo.AddCollectable(atPet, ClimbScreen.COLLECTABLE_TYPE_MAGNET);
 		Player.Frame();
@@ -110,10 +102,11 @@ public class MinigameTests
 		Assert.True(PlayUntil<WinPopup>(pogo, () => SteerPogo(pogo), 4000));
 		Assert.True(pogo.xp > 0);
 		Assert.True(pogo.theGuy.position.y > pogo.finishPos);
-		Assert.Contains("buttonNext", Run("wait 1", "screen"));
+		Play.Run("wait 1");
+		Assert.Contains("buttonNext", Play.Run("screen"));
 
 		TapUntilGone(pogo, "buttonNext");
-		Run("wait 4", "tilt 1");
+		Play.Run("wait 4\ntilt 1");
 		Assert.Equal(2, pogo.progress.currentLevel);
 		Assert.True(PlayUntil<ContinuePopup>(pogo, null, 300, false));
 	}
@@ -122,12 +115,12 @@ public class MinigameTests
 	public void SkateTappingJumpsTheGapsToTheStarLine()
 	{
 		NewUserInGamesRoom();
-		Run("tapon moveButton3", "wait 6");
+		Play.Run("tapon moveButton3\nwait 6");
 		JumpScreen skate = game.The.jumpScreen;
 		Assert.Same(skate, game.CurrentScreen);
 		Assert.True(PlayUntil<ContinuePopup>(skate, null, 600, false));
 		TapUntilGone(skate, "buttonRetry");
-		Run("wait 3");
+		Play.Run("wait 3");
 		Assert.True(PlayUntil<WinPopup>(skate, () => TapAtGaps(skate), 4000));
 		Assert.True(skate.theGuy.position.x > skate.finishPos);
 	}
@@ -165,10 +158,10 @@ public class MinigameTests
 	public void MemoryTappingTheMonstersInOrderGrowsTheRunToAWin()
 	{
 		NewUserInGamesRoom();
-		Run("tapon moveButton2", "wait 2");
+		Play.Run("tapon moveButton2\nwait 2");
 		SimonScreen memory = game.The.simonScreen;
 		Assert.Same(memory, game.CurrentScreen);
-		Assert.Contains("WATCH THE ORDER", Run("screen"));
+		Assert.Contains("WATCH THE ORDER", Play.Run("screen"));
 		int runLength = memory.runLength;
 
 		for (int i = 0; i < 600 && (memory.state != SimonScreen.STATE_USERPLAY || memory.infoPop != null); i++)
@@ -178,7 +171,8 @@ public class MinigameTests
 				Assert.True(memory.characters[memory.runChars[memory.currentRunPos]].moving);
 		}
 		int wrong = (memory.runChars[0] + 1) % memory.numCharacters;
-		Assert.Contains("WHOOPS WRONG MOVE!", Run(TapMonster(memory, wrong), "wait 0.5", "screen"));
+		Play.Run(TapMonster(memory, wrong) + "\nwait 0.5");
+		Assert.Contains("WHOOPS WRONG MOVE!", Play.Run("screen"));
 		Assert.True(PlayUntil<ContinuePopup>(memory, null, 300, false));
 
 		TapUntilGone(memory, "buttonCont");
@@ -190,14 +184,14 @@ public class MinigameTests
 	public void MusicTapsInTimeTickAndRaiseTheBarMissesEmptyIt()
 	{
 		NewUserInGamesRoom();
-		Run("tapon moveButton4", "wait 4");
+		Play.Run("tapon moveButton4\nwait 4");
 		SingScreen music = game.The.singScreen;
 		Assert.Same(music, game.CurrentScreen);
 		Assert.True(PlayUntil<ContinuePopup>(music, null, 1200, false));
-		Assert.Contains("Cross_Image", Run("screen"));
+		Assert.Contains("Cross_Image", Play.Run("screen"));
 
 		TapUntilGone(music, "buttonRetry");
-		Run("wait 3");
+		Play.Run("wait 3");
 		Assert.True(PlayUntil<WinPopup>(music, TapArrivedNote, 4000, false));
 		Assert.True(music.xp > 20);
 		Assert.True(music.goScore > music.aimTime);
@@ -207,7 +201,7 @@ public class MinigameTests
 	public void WinPopupFillsTheXPBarOpensPresentsLevelsUpAndGoesHome()
 	{
 		NewUserInGamesRoom();
-		Run("tapon moveButton2", "wait 2");
+		Play.Run("tapon moveButton2\nwait 2");
 		SimonScreen memory = game.The.simonScreen;
 		Character rex = memory.theChar;
 		rex.xp = game.CalcXPTargetFromLevel(rex.level) - 1;
@@ -220,7 +214,10 @@ public class MinigameTests
 		string seen = "";
 		WinPopup win = (WinPopup)memory.infoPop;
 		for (int i = 0; i < 900 && !win.displaying; i++)
-			seen += Run("wait 0.2", "screen");
+		{
+			Play.Run("wait 0.2");
+			seen += Play.Run("screen");
+		}
 		Assert.Contains("progressBarSide", seen);
 		Assert.Contains("\"Level 2\"", seen);
 		Assert.Contains("winLevel", seen);
@@ -230,40 +227,43 @@ public class MinigameTests
 		Assert.Matches("win(Marbles|Piggies|Item)", seen);
 
 		TapUntilGone(memory, "buttonHome");
-		Assert.Contains("gamesRoot", Run("wait 3", "screen"));
-		Assert.Contains("Level Reached: 2", Run("tapon buttonCorner", "wait 1", "tapon tab1", "wait 1", "screen"));
+		Play.Run("wait 3");
+		Assert.Contains("gamesRoot", Play.Run("screen"));
+		Play.Run("tapon buttonCorner\nwait 1\ntapon tab1\nwait 1");
+		Assert.Contains("Level Reached: 2", Play.Run("screen"));
 	}
 
 	[Fact]
 	public void ContinueSpendsAPiggyOrOpensTheBankRetryAndHome()
 	{
 		NewUserInGamesRoom();
-		Run("tapon moveButton3", "wait 6");
+		Play.Run("tapon moveButton3\nwait 6");
 		JumpScreen skate = game.The.jumpScreen;
 		int piggies = game.Piggies;
 		Assert.True(PlayUntil<ContinuePopup>(skate, null, 600, false));
 		TapUntilGone(skate, "buttonCont");
 		Assert.Equal(piggies - 1, game.Piggies);
 		float x = skate.theGuy.position.x;
-		Run("wait 1");
+		Play.Run("wait 1");
 		Assert.Null(skate.infoPop);
 		Assert.True(skate.theGuy.position.x > x);
 
 		game.Piggies = 0;
 		Assert.True(PlayUntil<ContinuePopup>(skate, null, 900, false));
-		Run("wait 2", "tapon buttonCont", "wait 1");
+		Play.Run("wait 2\ntapon buttonCont\nwait 1");
 		Assert.IsType<MoneyStore>(skate.mainPop);
 		Assert.Equal(0, game.Piggies);
-		Run("tapon closeButton", "wait 1");
+		Play.Run("tapon closeButton\nwait 1");
 		Assert.Null(skate.mainPop);
 
 		TapUntilGone(skate, "buttonRetry");
-		Run("wait 3");
+		Play.Run("wait 3");
 		Assert.Equal(1, skate.progress.currentLevel);
 		Assert.True(skate.theGuy.position.x < 2f);
 		Assert.True(PlayUntil<ContinuePopup>(skate, null, 900, false));
 		TapUntilGone(skate, "buttonHome");
-		Assert.Contains("gamesRoot", Run("wait 3", "screen"));
+		Play.Run("wait 3");
+		Assert.Contains("gamesRoot", Play.Run("screen"));
 	}
 
 	// rules: a game started on a temporary pet (as Memory makes them), its controller stepped by hand
@@ -272,8 +272,8 @@ public class MinigameTests
 	static Character TempPet()
 	{
 		PlayerPrefs.DeleteAll();
-		Program.Start();
-		Run("wait 5");
+		Play.Start();
+		Play.Run("wait 5");
 		return new Character(Characters.The().types[0], -1, "temp");
 	}
 

@@ -5,62 +5,31 @@ using Xunit;
 
 public class PetTests
 {
-	static string Run(string script)
-	{
-		TextWriter old = Console.Out;
-		StringWriter log = new StringWriter();
-		Console.SetOut(log);
-		try
-		{
-			foreach (string line in script.Split('\n'))
-				Program.Command(line);
-		}
-		finally
-		{
-			Console.SetOut(old);
-		}
-		return log.ToString();
-	}
-
-	static void Start(params string[] args)
-	{
-		TextWriter old = Console.Out;
-		Console.SetOut(new StringWriter());
-		try
-		{
-			Program.Start(args);
-		}
-		finally
-		{
-			Console.SetOut(old);
-		}
-	}
-
 	static Character Pet { get { return Characters.The().ownedHead; } }
 
 	// a player who has Rex (a Bunny), past the day's reward and the first help, at home
 	static void AtHome(params string[] args)
 	{
 		PlayerPrefs.DeleteAll();
-		Start(args);
+		Play.Start(args);
 		game.CreateNewCharacter(CharacterType.type_rabbit, "Rex");
 		PlayerPrefs.SetInt("DailyRewards_LastDay", game.GetDaysFromTick());
 		PlayerPrefs.SetInt("ShownHelpCongrats", 1);
-		Start(args);
-		Run("wait 5");
+		Play.Start(args);
+		Play.Run("wait 5");
 		Assert.IsType<HomeScreen>(game.CurrentScreen);
 	}
 
 	// taps the middle of the n-th visible control with that id
 	static void TapNth(string id, int n)
 	{
-		foreach (string line in Run("screen").Split('\n'))
+		foreach (string line in Play.Run("screen").Split('\n'))
 		{
 			if (!line.Contains(" " + id + " (") || n-- > 0)
 				continue;
 			int a = line.IndexOf('(');
 			string[] r = line.Substring(a + 1, line.IndexOf(')') - a - 1).Split(',');
-			Run("tap " + (int.Parse(r[0]) + int.Parse(r[2]) / 2) + " " + (int.Parse(r[1]) + int.Parse(r[3]) / 2));
+			Play.Run("tap " + (int.Parse(r[0]) + int.Parse(r[2]) / 2) + " " + (int.Parse(r[1]) + int.Parse(r[3]) / 2));
 			return;
 		}
 		Assert.Fail("no visible " + id);
@@ -79,8 +48,8 @@ public class PetTests
 	static string Buy(int n)
 	{
 		TapNth("item_press", n);
-		string panel = Run("wait 0.5\nscreen");
-		Run("tapon buttonPos\nwait 0.5");
+		string panel = Play.Run("wait 0.5\nscreen");
+		Play.Run("tapon buttonPos\nwait 0.5");
 		return panel;
 	}
 
@@ -90,9 +59,9 @@ public class PetTests
 	public void BuyAMonsterAndNameIt()
 	{
 		PlayerPrefs.DeleteAll();
-		Start();
-		Run("wait 4\ntapon rewardButton\nwait 3\ntapon helpButton\nwait 3\ntapon helpButton\nwait 1");
-		string crazys = Run("screen");
+		Play.Start();
+		Play.Run("wait 4\ntapon rewardButton\nwait 3\ntapon helpButton\nwait 3\ntapon helpButton\nwait 1");
+		string crazys = Play.Run("screen");
 		Assert.Contains("\"Crazys\"", crazys);
 		Assert.Contains("itembutton_4", crazys);	// Bunny, Lion, Panda, Moo, Golden Bunny
 		int marbles = game.The.Marbles;
@@ -102,23 +71,23 @@ public class PetTests
 		Assert.Contains("\"Buy now?\"", panel);
 		Assert.Equal(marbles - 100, game.The.Marbles);
 		Assert.Equal(1, game.NumCharacters);
-		Run("answer Rex\nwait 1");
+		Play.Run("answer Rex\nwait 1");
 		Assert.Equal("Rex", Pet.name);
 		Assert.Equal(CharacterType.type_rabbit, Pet.type.typeId);
 
 		// too dear: piggies for marbles, which then buys it; or more piggies
 		game.The.Marbles = 5;
 		game.Piggies = 100;
-		Run("wait 3\ntapon moveButton2\nwait 2");
+		Play.Run("wait 3\ntapon moveButton2\nwait 2");
 		Assert.IsType<PetStore>(game.CurrentScreen.mainPop);
-		Run("tapon tab2\nwait 1");
+		Play.Run("tapon tab2\nwait 1");
 		Assert.Contains("\"Trade Piggies for Marbles?\"", Buy(2));	// Panda, 200 marbles
 		Assert.Equal(2, game.NumCharacters);
 		Assert.Equal(60, game.Piggies);
-		Run("answer Bo\nwait 2\ntapon moveButton2\nwait 2\ntapon tab2\nwait 1");
+		Play.Run("answer Bo\nwait 2\ntapon moveButton2\nwait 2\ntapon tab2\nwait 1");
 		game.Piggies = 10;
 		Assert.Contains("\"Get More Piggies?\"", Buy(4));	// Golden Bunny, 50 piggies
-		Run("wait 1");
+		Play.Run("wait 1");
 		Assert.IsType<MoneyStore>(game.CurrentScreen.mainPop);
 	}
 
@@ -127,7 +96,7 @@ public class PetTests
 	{
 		AtHome();
 		game.Piggies = 7;
-		string home = Run("wait 1\nscreen");
+		string home = Play.Run("wait 1\nscreen");
 		Assert.Contains("UIControl_DrawCall pet0 ", home);
 		Assert.Contains("cornerName (", home);
 		Assert.Contains("\"Rex\"", home);
@@ -138,11 +107,11 @@ public class PetTests
 		// somewhere away from the pet (a tap on the pet selects it)
 		CharacterControl_Home ctrl = game.The.homeScreen.charControllers[0];
 		int x = ctrl.charPos.x < 0.5f ? 800 : 200;
-		Run("tap " + x + " 600\nwait 3");
+		Play.Run("tap " + x + " 600\nwait 3");
 		Assert.True(Mathf.Abs(ctrl.charPos.x - x / 1024f) < 0.01f);
 		Assert.True(Mathf.Abs(ctrl.charPos.y - 600f / 768f) < 0.01f);
 
-		Run("tap 950 50\nwait 1");
+		Play.Run("tap 950 50\nwait 1");
 		Assert.IsType<MoneyStore>(game.CurrentScreen.mainPop);
 	}
 
@@ -151,26 +120,26 @@ public class PetTests
 	{
 		AtHome();
 		PlayerPrefs.SetInt("ShownHelpCongrats", 0);
-		Start();
-		Assert.Contains("Congratualtions!", Run("wait 5\nscreen"));
-		Run("wait 1\ntapon helpButton\nwait 1");
+		Play.Start();
+		Assert.Contains("Congratualtions!", Play.Run("wait 5\nscreen"));
+		Play.Run("wait 1\ntapon helpButton\nwait 1");
 		Pet.fed = 0.1f;
-		Start();
-		Assert.Contains("Please Feed Me!", Run("wait 5\nscreen"));
-		Run("wait 1\ntapon helpButton\nwait 1");
+		Play.Start();
+		Assert.Contains("Please Feed Me!", Play.Run("wait 5\nscreen"));
+		Play.Run("wait 1\ntapon helpButton\nwait 1");
 		Pet.fed = 1f;
 		Pet.fun = 0.1f;
 		Pet.energy = 0.05f;
 		PlayerPrefs.SetInt("LastPlayedDay_0", 1);
-		Start();
-		Assert.Contains("Play With Me!", Run("wait 5\nscreen"));
-		Run("wait 1\ntapon helpButton");
-		Assert.Contains("Find Out About Me!", Run("wait 17\nscreen"));
-		Run("wait 1\ntapon helpButton");
-		Assert.Contains("I'm Tired!", Run("wait 17\nscreen"));
-		Run("wait 1\ntapon helpButton\nwait 1\ntapon buttonCorner\nwait 1");
-		Start();
-		Assert.DoesNotContain("helpPop", Run("wait 5\nscreen"));
+		Play.Start();
+		Assert.Contains("Play With Me!", Play.Run("wait 5\nscreen"));
+		Play.Run("wait 1\ntapon helpButton");
+		Assert.Contains("Find Out About Me!", Play.Run("wait 17\nscreen"));
+		Play.Run("wait 1\ntapon helpButton");
+		Assert.Contains("I'm Tired!", Play.Run("wait 17\nscreen"));
+		Play.Run("wait 1\ntapon helpButton\nwait 1\ntapon buttonCorner\nwait 1");
+		Play.Start();
+		Assert.DoesNotContain("helpPop", Play.Run("wait 5\nscreen"));
 	}
 
 	[Fact]
@@ -178,12 +147,12 @@ public class PetTests
 	{
 		AtHome();
 		int marbles = game.The.Marbles;
-		Assert.Contains("[url] https://www.facebook.com/", Run("tapon moveButton2\nwait 1"));
+		Assert.Contains("[url] https://www.facebook.com/", Play.Run("tapon moveButton2\nwait 1"));
 		Assert.Equal(marbles + 5, game.The.Marbles);
-		Assert.Contains("[mail]", Run("tapon moveButton3\nwait 1"));
+		Assert.Contains("[mail]", Play.Run("tapon moveButton3\nwait 1"));
 		Assert.Equal(marbles + 10, game.The.Marbles);
-		Start();
-		Run("wait 5\ntapon moveButton2\nwait 1\ntapon moveButton3\nwait 1");
+		Play.Start();
+		Play.Run("wait 5\ntapon moveButton2\nwait 1\ntapon moveButton3\nwait 1");
 		Assert.Equal(marbles + 10, game.The.Marbles);
 	}
 
@@ -195,16 +164,16 @@ public class PetTests
 		Pet.fed = 0.3f;
 		float fed = Pet.fed;
 		int marbles = game.The.Marbles;
-		Run("tapon moveButton5\nwait 1");
+		Play.Run("tapon moveButton5\nwait 1");
 		Assert.IsType<FoodStore>(game.CurrentScreen.mainPop);
 		Assert.Contains("\"Eat now?\"", Buy(1));	// Sandwich: 12 marbles, +50%
 		Assert.Equal(marbles - 12, game.The.Marbles);
 		Assert.InRange(Pet.fed - fed, 0.49f, 0.51f);
-		Run("tapon tab1\nwait 1");
+		Play.Run("tapon tab1\nwait 1");
 		Assert.Contains("\"Drink now?\"", Buy(0));	// Juice: 5 marbles, +25%
 		Assert.InRange(Pet.energy, 0.54f, 0.56f);
-		Run("tapon tab2\nwait 1");
-		Assert.Contains("\"Marbles\"", Run("screen"));
+		Play.Run("tapon tab2\nwait 1");
+		Assert.Contains("\"Marbles\"", Play.Run("screen"));
 		int piggies = game.Piggies;
 		marbles = game.The.Marbles;
 		Buy(0);
@@ -217,20 +186,20 @@ public class PetTests
 	{
 		AtHome();
 		game.The.Marbles = 1000;
-		Run("tapon moveButton0\nwait 3");
+		Play.Run("tapon moveButton0\nwait 3");
 		Assert.IsType<MallScreen>(game.CurrentScreen);
-		Run("tapon moveButton1\nwait 1");
+		Play.Run("tapon moveButton1\nwait 1");
 		Assert.IsType<AccessoryStore>(game.CurrentScreen.mainPop);
 		string cap = Buy(0);
 		Assert.Contains("\"+1 Strength \"", cap);
 		Assert.Contains("\"Will help with the Pogo game!\"", cap);
 		Assert.Equal("Baseball Cap", Pet.accessories[0].name);
-		Assert.Contains("pet0_Hats", Run("wait 0.5\nscreen"));
+		Assert.Contains("pet0_Hats", Play.Run("wait 0.5\nscreen"));
 		Buy(1);
 		Assert.Equal("Wizard Hat", Pet.accessories[0].name);
 		Assert.Equal(1, Characters.The().WardrobeContents());
 		Assert.Equal(Accessory.STATUS_ARRIVED, Characters.The().accessories[0].status);
-		Run("tapon closeButton\nwait 1\ntapon moveButton2\nwait 2");
+		Play.Run("tapon closeButton\nwait 1\ntapon moveButton2\nwait 2");
 		Assert.IsType<PetStore>(game.CurrentScreen.mainPop);
 	}
 
@@ -240,8 +209,8 @@ public class PetTests
 		AtHome();
 		Characters.The().PurchaseAccessory("Top Hat", 1, 0, 3, 2, "255,255,255,255", Pet);
 		Characters.The().PurchaseAccessory("Crown", 1111, 0, 4, 3, "255,255,255,255", Pet);
-		Run("tapon moveButton4\nwait 1");
-		Assert.Contains("\"Wardrobe : 1/4\"", Run("screen"));
+		Play.Run("tapon moveButton4\nwait 1");
+		Assert.Contains("\"Wardrobe : 1/4\"", Play.Run("screen"));
 		Assert.Contains("\"Wear Now?\"", Buy(0));
 		Assert.Equal("Top Hat", Pet.accessories[0].name);
 		Assert.Contains("\"Remove Item?\"", Buy(1));
@@ -249,19 +218,19 @@ public class PetTests
 		Assert.Equal(2, Characters.The().WardrobeContents());
 
 		game.Piggies = 10;
-		Run("tapon tab2\nwait 1");
+		Play.Run("tapon tab2\nwait 1");
 		Buy(0);
 		Assert.Equal(8, Wardrobe.capacity);
 		Assert.Equal(7, game.Piggies);	// 0.5 * 8 - 1
 
 		Wardrobe.capacity = 2;
-		Run("tapon closeButton\nwait 1");
+		Play.Run("tapon closeButton\nwait 1");
 		Characters.The().PurchaseAccessory("Sunglasses", 10, 1, 0, 1, "255,255,255,255", Pet);
 		Characters.The().PurchaseAccessory("Goggles", 1000, 1, 2, 2, "255,255,255,255", Pet);
-		string over = Run("wait 1\nscreen");
+		string over = Play.Run("wait 1\nscreen");
 		Assert.Contains("\"Upgrade Wardrobe or lose item?\"", over);
 		Assert.Contains("\"Not Enough Room!\"", over);
-		Run("tapon buttonNeg\nwait 0.5");
+		Play.Run("tapon buttonNeg\nwait 0.5");
 		Assert.Equal(Accessory.STATUS_LOST, Characters.The().accessories[2].status);
 		Assert.False(Wardrobe.OverFull());
 	}
@@ -271,23 +240,23 @@ public class PetTests
 	{
 		AtHome("--platform", "IPhonePlayer");
 		int piggies = game.Piggies;
-		Run("tap 950 50\nwait 1");
-		string bank = Run("screen");
+		Play.Run("tap 950 50\nwait 1");
+		string bank = Play.Run("screen");
 		Assert.Contains("\"Bank\"", bank);
 		Assert.Contains("\"USD 0.99\"", bank);
 		Assert.Contains("\"Restore\"", bank);
 		TapNth("item_press", 0);
-		string paid = Run("wait 0.5\ntapon buttonPos\nwait 0.5\nscreen");
+		string paid = Play.Run("wait 0.5\ntapon buttonPos\nwait 0.5\nscreen");
 		Assert.Contains("\"Processing IAP - Please Wait..\"", paid);
 		Assert.Equal(piggies, game.Piggies);
-		Run("wait 1\ntapon tab1\nwait 1");
+		Play.Run("wait 1\ntapon tab1\nwait 1");
 		int marbles = game.The.Marbles;
 		Buy(0);
 		Assert.Equal(marbles + 50, game.The.Marbles);
 		Assert.Equal(piggies - 10, game.Piggies);
-		Run("tapon tab2\nwait 1");
+		Play.Run("tapon tab2\nwait 1");
 		TapNth("item_press", 0);
-		Assert.Contains("[billing] restore", Run("wait 0.5\ntapon buttonPos\nwait 0.5"));
+		Assert.Contains("[billing] restore", Play.Run("wait 0.5\ntapon buttonPos\nwait 0.5"));
 	}
 
 	[Fact]
@@ -295,22 +264,22 @@ public class PetTests
 	{
 		AtHome();
 		Characters.The().PurchaseAccessory("Top Hat", 1, 0, 3, 2, "255,255,255,255", Pet);
-		Run("tapon buttonCorner\nwait 1");
-		string info = Run("screen");
+		Play.Run("tapon buttonCorner\nwait 1");
+		string info = Play.Run("screen");
 		Assert.Contains("\"Bunny\"", info);
 		Assert.Contains("\"A crazy bunny", info);
 		Assert.Contains("\"Rex is feeling ", info);
 		Assert.Contains("\"Wellbeing\"", info);
-		Assert.Contains("\"Level Reached: 1\"", Run("tapon tab1\nwait 1\nscreen"));
-		string stats = Run("tapon tab2\nwait 1\nscreen");
+		Assert.Contains("\"Level Reached: 1\"", Play.Run("tapon tab1\nwait 1\nscreen"));
+		string stats = Play.Run("tapon tab2\nwait 1\nscreen");
 		int conf = Pet.confidence;
 		Assert.Equal("\"" + conf + "\"", Text(stats, "homeBase4"));
 		Assert.Equal("\"+2\"", Text(stats, "homeHat4"));
 		Assert.Equal("\"+0\"", Text(stats, "homeGlasses4"));
 		Assert.Equal("\"" + (conf + 2) + "\"", Text(stats, "homeTotal4"));
-		Run("tapon tab0\nwait 1\ntapon renameButton\nanswer Max\nwait 1");
+		Play.Run("tapon tab0\nwait 1\ntapon renameButton\nanswer Max\nwait 1");
 		Assert.Equal("Max", Pet.name);
-		Assert.Contains("\"Max\"", Run("screen"));
+		Assert.Contains("\"Max\"", Play.Run("screen"));
 	}
 
 	[Fact]
@@ -320,25 +289,25 @@ public class PetTests
 		PlayerPrefs.SetInt("ShownHelpHunger", 1);
 		PlayerPrefs.SetInt("ShownHelpTired", 1);
 		PlayerPrefs.SetInt("CharacterPopAdded", 1);
-		Run("tapon moveButton1\nwait 3");
+		Play.Run("tapon moveButton1\nwait 3");
 		Assert.IsType<GamesRoomScreen>(game.CurrentScreen);
-		Assert.Contains("[ad] more apps", Run("tapon moveButton5\nwait 1"));
-		Run("tapon moveButton2\nwait 3");
+		Assert.Contains("[ad] more apps", Play.Run("tapon moveButton5\nwait 1"));
+		Play.Run("tapon moveButton2\nwait 3");
 		Assert.IsType<SimonScreen>(game.CurrentScreen);
 
 		Pet.fed = 0f;
-		Start();
-		Run("wait 5\ntapon moveButton1\nwait 3\ntapon moveButton1\nwait 1");
-		Assert.Contains("I'm Too Hungry To Play", Run("screen"));
-		Run("wait 2\ntapon button1\nwait 2");
+		Play.Start();
+		Play.Run("wait 5\ntapon moveButton1\nwait 3\ntapon moveButton1\nwait 1");
+		Assert.Contains("I'm Too Hungry To Play", Play.Run("screen"));
+		Play.Run("wait 2\ntapon button1\nwait 2");
 		Assert.Equal(0, Assert.IsType<FoodStore>(game.CurrentScreen.mainPop).area);
 
 		Pet.fed = 1f;
 		Pet.energy = 0f;
-		Start();
-		Run("wait 5\ntapon moveButton1\nwait 3\ntapon moveButton3\nwait 1");
-		Assert.Contains("I'm Too Tired To Play", Run("screen"));
-		Run("wait 2\ntapon button1\nwait 2");
+		Play.Start();
+		Play.Run("wait 5\ntapon moveButton1\nwait 3\ntapon moveButton3\nwait 1");
+		Assert.Contains("I'm Too Tired To Play", Play.Run("screen"));
+		Play.Run("wait 2\ntapon button1\nwait 2");
 		Assert.Equal(1, Assert.IsType<FoodStore>(game.CurrentScreen.mainPop).area);
 	}
 
@@ -355,15 +324,15 @@ public class PetTests
 			game.The.Marbles = 321;
 			// six hours away
 			PlayerPrefs.SetString("CharacterTime_0", "" + DateTime.UtcNow.AddHours(-6).Ticks);
-			Start("--prefs", file);
-			Run("wait 5");
+			Play.Start("--prefs", file);
+			Play.Run("wait 5");
 			Assert.Equal("Rex", Pet.name);
 			Assert.Equal("Star Glasses", Pet.accessories[1].name);
 			Assert.Equal("120,200,255,255", Pet.accessories[1].color);
 			Assert.Equal(321, game.The.Marbles);
 			Assert.InRange(Pet.fed, 0.64f, 0.66f);
 			Assert.InRange(Pet.energy, 0.99f, 1f);
-			Assert.Contains("pet0_Glasses", Run("screen"));
+			Assert.Contains("pet0_Glasses", Play.Run("screen"));
 		}
 		finally
 		{
@@ -382,7 +351,7 @@ public class PetTests
 		Pet.fun = 0.8f;
 		Pet.energy = 0.2f;
 		PlayerPrefs.SetString("CharacterTime_0", "" + DateTime.UtcNow.AddHours(-3).Ticks);
-		Start();
+		Play.Start();
 		Assert.InRange(Pet.fed, 0.67f, 0.68f);
 		Assert.InRange(Pet.fun, 0.67f, 0.68f);
 		Assert.InRange(Pet.energy, 0.69f, 0.71f);
@@ -483,7 +452,7 @@ public class PetTests
 		p.StartLastLevel();
 		Assert.Equal(2, p.currentLevel);
 		Assert.True(p.GetDifficulty() > easy);
-		Start();
+		Play.Start();
 		Assert.Equal(1, Pet.levelProg[GameScreen.MINIGAMES_SKATE].LevelComplete);
 		Assert.Equal(0, Pet.levelProg[GameScreen.MINIGAMES_POGO].LevelComplete);
 	}

@@ -9,9 +9,9 @@ public class StartTests
 	public void GameStartsOnTheLoadingScreen()
 	{
 		PlayerPrefs.DeleteAll();
-		Program.Start("--start", "game");
-		Program.Command("wait 1");
-		string screen = Program.Command("screen");
+		Play.Start("--start", "game");
+		Play.Run("wait 1");
+		string screen = Play.Run("screen");
 		Assert.Contains("Loading_Content", screen);
 		Assert.Contains("\"Loading ..\"", screen);
 	}

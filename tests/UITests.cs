@@ -15,11 +15,11 @@ public class UITests
 	// waits up to the given seconds for the screen listing to hold the text
 	static string WaitFor(string text, float seconds = 20f)
 	{
-		string screen = Program.Command("screen");
+		string screen = Play.Run("screen");
 		for (float t = 0f; t < seconds && !screen.Contains(text); t += 0.5f)
 		{
-			Program.Command("wait 0.5");
-			screen = Program.Command("screen");
+			Play.Run("wait 0.5");
+			screen = Play.Run("screen");
 		}
 		Assert.Contains(text, screen);
 		return screen;
@@ -35,41 +35,35 @@ public class UITests
 	public void DemoButtonCountsAndCheckboxDoubles()
 	{
 		PlayerPrefs.DeleteAll();
-		Program.Start("--start", "UISystemDemo");
-		Program.Command("wait 0.2");
-		Program.Command("tapon Stats_ButtonAdd");
-		Program.Command("tapon Stats_ButtonAdd");
-		Assert.Contains("Heart_LevelText (250,150,128,96) \"2\"", Program.Command("screen"));
-		Program.Command("tapon Demo_Checkbox");
-		Program.Command("tapon Stats_ButtonAdd");
-		Assert.Contains("\"4\"", Program.Command("screen"));
+		Play.Start("--start", "UISystemDemo");
+		Play.Run("wait 0.2\ntapon Stats_ButtonAdd\ntapon Stats_ButtonAdd");
+		Assert.Contains("Heart_LevelText (250,150,128,96) \"2\"", Play.Run("screen"));
+		Play.Run("tapon Demo_Checkbox\ntapon Stats_ButtonAdd");
+		Assert.Contains("\"4\"", Play.Run("screen"));
 	}
 
 	[Fact]
 	public void NewPlayerReadsTheHelpAndOpensThePetStore()
 	{
 		PlayerPrefs.DeleteAll();
-		Program.Start("--start", "game");
+		Play.Start("--start", "game");
 		WaitFor("Collect");
-		Program.Command("tapon rewardButton");
+		Play.Run("tapon rewardButton");
 		string screen = WaitFor("helpButton");
 		Assert.Contains("title_text", screen);
-		Program.Command("wait 1");
-		Program.Command("tapon helpButton");
+		Play.Run("wait 1\ntapon helpButton");
 		screen = WaitFor("Buying A Monster");
 		Assert.Contains("store_grid", screen);
-		Program.Command("wait 1");
-		Program.Command("tapon helpButton");
-		Program.Command("wait 0.5");
-		screen = Program.Command("screen");
+		Play.Run("wait 1\ntapon helpButton\nwait 0.5");
+		screen = Play.Run("screen");
 		Assert.DoesNotContain("helpButton", screen);
 		Assert.Contains("\"Magimals\"", screen);
-		Program.Command("tapon itembutton_0");
-		screen = Program.Command("screen");
+		Play.Run("tapon itembutton_0");
+		screen = Play.Run("screen");
 		Assert.Contains("sureQuestion", screen);
 		Assert.DoesNotContain("itembutton_1", screen);
-		Program.Command("tapon buttonNeg");
-		screen = Program.Command("screen");
+		Play.Run("tapon buttonNeg");
+		screen = Play.Run("screen");
 		Assert.DoesNotContain("sureQuestion", screen);
 		Assert.Contains("itembutton_1", screen);
 	}
@@ -218,8 +212,8 @@ public class UITests
 	public void SlideOnGoesInStaysAndGoesOut()
 	{
 		PlayerPrefs.DeleteAll();
-		Program.Start("--start", "game");
-		Program.Command("wait 0.5");
+		Play.Start("--start", "game");
+		Play.Run("wait 0.5");
 		Recorder rec = new Recorder();
 		SlideText pop = new SlideText(rec, "HELLO");
 		pop.stayTime = 1f;
@@ -245,7 +239,7 @@ public class UITests
 		Assert.DoesNotContain(root, game.The.ui.children);
 
 		ChoicePop choice = new ChoicePop(rec, "Sure?", "Yes", "No");
-		Assert.Contains("\"Sure?\"", Program.Command("screen"));
+		Assert.Contains("\"Sure?\"", Play.Run("screen"));
 		choice.Update(0.5f);
 		Assert.Equal(2, choice.state);
 		Assert.True(choice.displaying);
