@@ -281,26 +281,8 @@ public class Character
 	public Accessory CreateFoundAccessory()
 	{
 		StoreItemInfo[] infos = JsonMapper.ToObject<StoreItemInfo[]>(Content.LoadText("Config/StoreConfig"));
-
-		int count = 0;
-		foreach (StoreItemInfo inf in infos)
-			if (inf.type == "Hats" || inf.type == "Glasses")
-				count++;
-
-		int pick = UnityEngine.Random.Range(0, count);
-		StoreItemInfo info = null;
-		foreach (StoreItemInfo inf in infos)
-		{
-			if (inf.type == "Hats" || inf.type == "Glasses")
-			{
-				if (pick == 0)
-				{
-					info = inf;
-					break;
-				}
-				pick--;
-			}
-		}
+		StoreItemInfo[] wearables = Array.FindAll(infos, inf => inf.type == "Hats" || inf.type == "Glasses");
+		StoreItemInfo info = wearables[UnityEngine.Random.Range(0, wearables.Length)];
 
 		int region = info.type == "Hats" ? Accessory.REGION_HAT : Accessory.REGION_GLASSES;
 		string tint = info.tints[UnityEngine.Random.Range(0, info.tints.Length)];
@@ -318,23 +300,14 @@ public class Character
 		return acc;
 	}
 
-	// wears acc; what it wore there goes back to the wardrobe
+	// wears acc (a new one or one from the wardrobe); what it wore there goes back to the wardrobe
 	public void AddListAccessory(Accessory acc)
 	{
 		Accessory old = accessories[acc.regionId];
-		if (old == acc)
-			return;
-
 		if (old != null)
 		{
 			old.StopRendering();
 			old.theChar = null;
-		}
-
-		if (acc.theChar != null)
-		{
-			acc.StopRendering();
-			acc.theChar.accessories[acc.regionId] = null;
 		}
 
 		accessories[acc.regionId] = acc;
@@ -453,21 +426,12 @@ public class Character
 			return;
 
 		string[] lines = Thoughts();
-		if (lines == null || lines.Length == 0)
-		{
-			thoughtTimer = 30.0f;
-			return;
-		}
-
 		thought = new ThoughtBubble(this, lines[UnityEngine.Random.Range(0, lines.Length)]);
-		thought.UpdateSize();
 	}
 
 	string[] Thoughts()
 	{
 		ThoughtData t = Characters.The().thoughts;
-		if (t == null)
-			return null;
 		if (fed < 0.3f)
 			return t.hungryThoughts;
 		if (energy < 0.2f)

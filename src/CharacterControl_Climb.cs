@@ -41,7 +41,7 @@ public class CharacterControl_Climb
 		jumpMod = 1.0f;
 		checkHeight = position.y;
 		theChar.SetSizeFromWidth(CHAR_WIDTH);
-		halfSize = 0.5f * CHAR_WIDTH * Screen.width / Screen.height;
+		halfSize = 0.5f * CHAR_WIDTH * game.ScreenWidOverH();
 		theChar.StartRendering();
 		UpdateRender(0.0f);
 	}

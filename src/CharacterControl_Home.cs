@@ -16,7 +16,6 @@ public class CharacterControl_Home
 
 	public Vector2 charPos;
 	public Vector2 target;
-	public bool moving = false;
 
 	public float minStillTime = 3.0f;
 	public float maxStillTime = 8.0f;
@@ -34,7 +33,6 @@ public class CharacterControl_Home
 		theChar.SetSizeFromWidth(CHAR_WIDTH);
 
 		charPos = RandomFloorPoint();
-		moving = false;
 		theChar.moving = false;
 		stillTimer = Random.Range(minStillTime, maxStillTime);
 
@@ -69,13 +67,12 @@ public class CharacterControl_Home
 	public void StartMoveForce(Vector2 pos)
 	{
 		target = OnScreen(pos);
-		moving = true;
 		theChar.moving = true;
 	}
 
 	public void Update(float elapsed)
 	{
-		if (moving)
+		if (theChar.moving)
 		{
 			// in screen widths, so it walks as fast up as across
 			float hOverW = game.ScreenHOverWid();
@@ -86,7 +83,6 @@ public class CharacterControl_Home
 			if (dist <= step)
 			{
 				charPos = target;
-				moving = false;
 				theChar.moving = false;
 				stillTimer = Random.Range(minStillTime, maxStillTime);
 				screen.CharacterMoveFinished(this);

@@ -35,7 +35,7 @@ public class CharacterControl_Jump
 		onPlatform = false;
 		airJumps = 0;
 		theChar.SetSizeFromWidth(CHAR_WIDTH);
-		halfSize = 0.5f * CHAR_WIDTH * Screen.width / Screen.height;
+		halfSize = 0.5f * CHAR_WIDTH * game.ScreenWidOverH();
 		theChar.StartRendering();
 		UpdateRender(0.0f);
 	}
@@ -103,7 +103,7 @@ public class CharacterControl_Jump
 	{
 		if (Going)
 		{
-			if (Input.GetMouseButtonDown(0))
+			if (game.GetMouseOrTouchDown())
 			{
 				TryJump();
 			}

@@ -10,7 +10,6 @@ public class Characters
 	private game owner = null;
 
 	public CharacterType[] types;
-	public int topTypeIdx;
 
 	public Character ownedHead = null;
 	public int numberOwned = 0;
@@ -31,6 +30,11 @@ public class Characters
 		return instance;
 	}
 
+	public int topTypeIdx
+	{
+		get { return types.Length - 1; }
+	}
+
 	public int numAcc
 	{
 		get { return accessories.Count; }
@@ -42,7 +46,6 @@ public class Characters
 		types = new CharacterType[opts.Length];
 		for (int i = 0; i < opts.Length; ++i)
 			types[i] = new CharacterType(i, opts[i]);
-		topTypeIdx = types.Length - 1;
 
 		thoughts = JsonMapper.ToObject<ThoughtData>(Content.LoadText("Config/Thoughts"));
 
@@ -85,13 +88,9 @@ public class Characters
 	// a newly bought pet of type typeIdx
 	public Character AddCharacter(int typeIdx, string name)
 	{
-		Character last = ownedHead;
-		while (last != null && last.nextCharacter != null)
-			last = last.nextCharacter;
-
 		Character ch = new Character(types[typeIdx], numberOwned, name);
 		ch.SetNewStats();
-		Append(last, ch);
+		Append(GetCharacterFromArray(numberOwned - 1), ch);	// after the last one
 
 		ch.Save();
 		PlayerPrefs.SetInt("NumCharacters", numberOwned);

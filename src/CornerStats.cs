@@ -50,10 +50,6 @@ public class CornerStats : StatBars
 	public override void Update(float elapsed)
 	{
 		UpdateBarInfo();
-
-		if (nameLabel != null && nameLabel.text != theChar.name)
-			nameLabel.text = theChar.name;
-
 		base.Update(elapsed);
 	}
 }

@@ -66,8 +66,6 @@ public class LevelProgress
 	// max exclusive, as Random.Range
 	public int NextInt(int min, int max)
 	{
-		if (max <= min)
-			return min;
 		return random.Next(min, max);
 	}
 }

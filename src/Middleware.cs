@@ -25,9 +25,6 @@ public static class Middleware
 	public static void Update()
 	{
 		foreach (UpdateDelegate d in delegates.ToArray())
-		{
-			if (delegates.Contains(d))
-				d();
-		}
+			d();
 	}
 }

@@ -174,13 +174,13 @@ public class game : MonoBehaviour
 	// money
 	public int Marbles
 	{
-		get { return PlayerPrefs.GetInt("Total_Marbles", RemoteConfig.data.startMarbles); }
+		get { return PlayerPrefs.GetInt("Total_Marbles"); }
 		set { PlayerPrefs.SetInt("Total_Marbles", value); }
 	}
 
 	public static int Piggies
 	{
-		get { return PlayerPrefs.GetInt("Total_Piggies", RemoteConfig.data.startPiggies); }
+		get { return PlayerPrefs.GetInt("Total_Piggies"); }
 		set { PlayerPrefs.SetInt("Total_Piggies", value); }
 	}
 
@@ -282,14 +282,11 @@ public class game : MonoBehaviour
 	{
 		if (The == null || The.namingCharId < 0 || string.IsNullOrEmpty(text))
 			return;
-		for (Character ch = Characters.The().ownedHead; ch != null; ch = ch.nextCharacter)
+		Character ch = Characters.The().GetCharacterFromArray(The.namingCharId);
+		if (ch != null)
 		{
-			if (ch.charId == The.namingCharId)
-			{
-				ch.name = text;
-				ch.Save();
-				break;
-			}
+			ch.name = text;
+			ch.Save();
 		}
 		The.namingCharId = -1;
 		if (CurrentScreen != null)
