@@ -63,12 +63,12 @@ public static class Program
 			throw new ArgumentException("unknown --start " + start);
 	}
 
-	// runs one command; returns what it printed
-	public static string Command(string line)
+	// runs one command
+	public static void Command(string line)
 	{
 		string[] words = line.Trim().Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
 		if (words.Length == 0)
-			return "";
+			return;
 		string rest = words.Length > 1 ? words[1].Trim() : "";
 		string output = "";
 		switch (words[0])
@@ -114,14 +114,11 @@ public static class Program
 				}
 				output = sb.ToString();
 				break;
-			case "quit":
-				break;
 			default:
 				output = "unknown command " + words[0] + "\n";
 				break;
 		}
 		Console.Write(output);
-		return output;
 	}
 
 	// down one frame, up the next
@@ -147,19 +144,18 @@ public static class Program
 		List<UIControl> list = new List<UIControl>();
 		if (game.The != null && game.The.ui != null)
 			AddVisible(game.The.ui, list);
-		foreach (UIControl c in UISystem.controls.ToArray())
+		foreach (UIControl c in UISystem.controls)
 			AddVisible(c, list);
 		return list;
 	}
 
 	static void AddVisible(UIControl c, List<UIControl> list)
 	{
-		if (c == null || !c.visible)
+		if (!c.visible)
 			return;
 		list.Add(c);
-		if (c.children != null)
-			foreach (UIControl child in c.children.ToArray())
-				AddVisible(child, list);
+		foreach (UIControl child in c.children)
+			AddVisible(child, list);
 	}
 
 	static float Number(string s)

@@ -1,4 +1,3 @@
-using System.Globalization;
 using UnityEngine;
 using Priralin;
 
@@ -18,16 +17,15 @@ public class SlideOn : Messenger
 	public Vector2 onDirection = new Vector2(0f, -1f);
 	public Vector2 offDirection = Vector2.up;
 	protected float timer;
-	string shownOffset;
+	Vector2 shown;
 
 	public virtual void AddControls()
 	{
 		if (root != null)
 			return;
 		root = UISystem.CreateControl<UIControl_Container>(rootName);
-		root.MakeInfoUnique();
-		shownOffset = root.info.offset;
 		game.The.ui.Add(root, true, -1);
+		shown = root.GetPos();
 		Place();
 		RootCreated();
 	}
@@ -88,6 +86,7 @@ public class SlideOn : Messenger
 				FinishedSlideIn();
 				return;
 			}
+			Place();
 		}
 		else if (state == STATE_OUT)
 		{
@@ -99,17 +98,15 @@ public class SlideOn : Messenger
 				FinishedSlideOut();
 				return;
 			}
+			Place();
 		}
-		Place();
 	}
 
-	// The root's offset: the template's, a screen away along the direction at the start of a slide.
+	// The root's place: the template's, a screen away along the direction at the start of a slide.
 	void Place()
 	{
 		if (root == null)
 			return;
-		Rect screen = new Rect(0f, 0f, Screen.width, Screen.height);
-		string[] shown = (shownOffset == null ? "0,0" : shownOffset).Split(',');
 		float away = 0f;
 		Vector2 direction = onDirection;
 		if (state == STATE_IN)
@@ -120,13 +117,6 @@ public class SlideOn : Messenger
 			direction = offDirection;
 		}
 		away = Mathf.Clamp01(away);
-		float x = UIControl.Unit(shown[0].Trim(), false, screen) + direction.x * Screen.width * away;
-		float y = UIControl.Unit(shown[1].Trim(), true, screen) - direction.y * Screen.height * away;
-		string offset = x.ToString(CultureInfo.InvariantCulture) + "," + y.ToString(CultureInfo.InvariantCulture);
-		if (offset != root.info.offset)
-		{
-			root.info.offset = offset;
-			root.Reposition();
-		}
+		root.SetPos(shown.x + direction.x * Screen.width * away, shown.y - direction.y * Screen.height * away);
 	}
 }

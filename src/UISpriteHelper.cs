@@ -1,4 +1,3 @@
-using System.Globalization;
 using UnityEngine;
 using Priralin;
 
@@ -29,7 +28,7 @@ public class UISpriteHelper
 		spriteDraw = new UIControl_DrawCall();
 		spriteDraw.info.customTexture = texture;
 		spriteDraw.info.spriteId = sprite;
-		game.The.ui.Add(spriteDraw, false, -1);
+		game.The.ui.Add(spriteDraw);
 		UpdateSprite(0f);
 	}
 
@@ -48,11 +47,10 @@ public class UISpriteHelper
 		if (spriteDraw == null)
 			return;
 		info i = spriteDraw.info;
-		i.offset = (position.x * Screen.width).ToString(CultureInfo.InvariantCulture) + "," + (position.y * Screen.height).ToString(CultureInfo.InvariantCulture);
 		i.width = width;
 		i.height = height;
 		i.color = color;
 		i.zOffset = zOffset;
-		spriteDraw.Realign();
+		spriteDraw.SetPos(position.x * Screen.width, position.y * Screen.height);
 	}
 }

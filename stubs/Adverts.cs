@@ -4,8 +4,6 @@ public static class Adverts
 	public static void ShowFullscreen(System.Action onClosed = null)
 	{
 		UnityEngine.Debug.Log("[ad] fullscreen");
-		if (onClosed != null)
-			onClosed();
 	}
 
 	public static void ShowMoreApps()

@@ -1,4 +1,4 @@
-// Stand-in for the Etcetera native plugin (alert prompt with a text field, mail composer): prints what is shown.
+// Stand-in for the native dialogs plugin (alert prompt with a text field, mail composer): prints what is shown.
 using UnityEngine;
 
 public static class EtceteraWrapper

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Globalization;
 using UnityEngine;
@@ -65,7 +66,7 @@ namespace Priralin
 
 		public void SetColour(Color c)
 		{
-			info.color = ColorString(c);
+			info.color = game.GetColorString(c);
 		}
 
 		public void SetTextureName(string path)
@@ -86,35 +87,27 @@ namespace Priralin
 
 		public T FindControl<T>(string name, bool recursive = true) where T : UIControl
 		{
-			foreach (UIControl c in children)
-			{
-				if (c.id == name && c is T)
-					return (T)c;
-			}
-			if (recursive)
-			{
-				foreach (UIControl c in children)
-				{
-					T found = c.FindControl<T>(name, true);
-					if (found != null)
-						return found;
-				}
-			}
-			return null;
+			return Find<T>(c => c.id == name, recursive);
 		}
 
 		public T FindControl<T>(bool recursive) where T : UIControl
 		{
+			return Find<T>(c => true, recursive);
+		}
+
+		// the first child of type T that matches, then (recursive) the first in each child's tree
+		T Find<T>(Predicate<UIControl> match, bool recursive) where T : UIControl
+		{
 			foreach (UIControl c in children)
 			{
-				if (c is T)
+				if (c is T && match(c))
 					return (T)c;
 			}
 			if (recursive)
 			{
 				foreach (UIControl c in children)
 				{
-					T found = c.FindControl<T>(true);
+					T found = c.Find<T>(match, true);
 					if (found != null)
 						return found;
 				}
@@ -253,7 +246,7 @@ namespace Priralin
 		}
 
 		// "N%sw", "N%sh" of the screen, "N%w", "N%h" of the parent, "N%" of the parent along the axis, "N" pixels
-		public static float Unit(string s, bool vertical, Rect p)
+		static float Unit(string s, bool vertical, Rect p)
 		{
 			float whole = 1;
 			if (s.EndsWith("%sw")) { whole = Screen.width / 100f; s = s.Substring(0, s.Length - 3); }
@@ -262,11 +255,6 @@ namespace Priralin
 			else if (s.EndsWith("%h")) { whole = p.height / 100f; s = s.Substring(0, s.Length - 2); }
 			else if (s.EndsWith("%")) { whole = (vertical ? p.height : p.width) / 100f; s = s.Substring(0, s.Length - 1); }
 			return float.Parse(s, NumberStyles.Float, CultureInfo.InvariantCulture) * whole;
-		}
-
-		public static string ColorString(Color c)
-		{
-			return (int)(c.r * 255) + "," + (int)(c.g * 255) + "," + (int)(c.b * 255) + "," + (int)(c.a * 255);
 		}
 	}
 }

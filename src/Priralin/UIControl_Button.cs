@@ -16,17 +16,12 @@ namespace Priralin
 			return rect.Contains(p);
 		}
 
-		static Vector2 Pointer()
-		{
-			return new Vector2(Input.mousePosition.x, Screen.height - Input.mousePosition.y);
-		}
-
 		public void Press()
 		{
 			if (frame != UISystem.frame - 1)
 				began = pressUsed = clickUsed = false;
 			frame = UISystem.frame;
-			bool inside = Collide(Pointer());
+			bool inside = Collide(game.GetMouseOrTouchPosition());
 			if (Input.GetMouseButtonDown(0))
 				began = inside;
 			if (Input.GetMouseButtonUp(0))
@@ -43,12 +38,12 @@ namespace Priralin
 
 		bool Began()
 		{
-			return began || (Input.GetMouseButtonDown(0) && Collide(Pointer()));
+			return began || (Input.GetMouseButtonDown(0) && Collide(game.GetMouseOrTouchPosition()));
 		}
 
 		public bool IsPressed()
 		{
-			return frame == UISystem.frame && Input.GetMouseButton(0) && Collide(Pointer());
+			return frame == UISystem.frame && Input.GetMouseButton(0) && Collide(game.GetMouseOrTouchPosition());
 		}
 
 		public bool IsPressedOnce()
@@ -61,7 +56,7 @@ namespace Priralin
 
 		public bool Clicked()
 		{
-			return frame == UISystem.frame && Input.GetMouseButtonUp(0) && began && Collide(Pointer());
+			return frame == UISystem.frame && Input.GetMouseButtonUp(0) && began && Collide(game.GetMouseOrTouchPosition());
 		}
 
 		public bool ClickedOnce()

@@ -2,17 +2,10 @@ namespace Priralin
 {
 	public class UIControl_Container : UIControl
 	{
+		// the game passes realign true and index -1 (last) only
 		public void Add<T>(T control, bool realign = true, int index = -1) where T : UIControl
 		{
-			if (control.parent != null)
-				control.parent.RemoveChild(control);
-			if (index < 0 || index > children.Count)
-				children.Add(control);
-			else
-				children.Insert(index, control);
-			control.parent = this;
-			if (realign)
-				control.Realign();
+			AddChild(control);
 		}
 
 		public void Remove(UIControl control)

@@ -18,7 +18,7 @@ namespace Priralin
 
 		public void SetTextColor(Color c)
 		{
-			info.color = ColorString(c);
+			SetColour(c);
 		}
 	}
 }

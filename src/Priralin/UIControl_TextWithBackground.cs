@@ -2,11 +2,9 @@ namespace Priralin
 {
 	public class UIControl_TextWithBackground : UIControl_Text
 	{
-		public int fontSize;
-
+		// nothing is drawn: the size is not kept
 		public void SetFontSize(int size)
 		{
-			fontSize = size;
 		}
 	}
 }

@@ -15,11 +15,6 @@ namespace Priralin
 		public static void Initialise()
 		{
 			controls.Clear();
-			LoadTemplates();
-		}
-
-		static void LoadTemplates()
-		{
 			TextAsset text = Resources.Load("UI/Layouts") as TextAsset;
 			templates = JsonMapper.ToObject<Dictionary<string, info>>(text.text);
 		}
@@ -27,18 +22,15 @@ namespace Priralin
 		// A clone of the template; the clones share their info. Null for an unknown name or a wrong type.
 		public static T CreateControl<T>(string name) where T : UIControl
 		{
-			if (templates == null)
-				LoadTemplates();
 			info def;
-			if (name == null || !templates.TryGetValue(name, out def))
+			if (!templates.TryGetValue(name, out def))
 				return null;
 			return Clone(def) as T;
 		}
 
 		static UIControl Clone(info def)
 		{
-			Type type = Type.GetType("Priralin.UIControl_" + def.type);
-			UIControl control = type == null ? new UIControl() : (UIControl)Activator.CreateInstance(type);
+			UIControl control = (UIControl)Activator.CreateInstance(Type.GetType("Priralin.UIControl_" + def.type));
 			control.info = def;
 			control.id = def.id;
 			UIControl_Label label = control as UIControl_Label;
@@ -92,18 +84,20 @@ namespace Priralin
 		public static void Update()
 		{
 			frame++;
-			Sort(controls);
-			List<UIControl> roots = new List<UIControl>(controls);
 			if (game.The != null && game.The.ui != null)
 			{
 				Sort(game.The.ui.children);
-				roots.Insert(0, game.The.ui);
+				Refresh(game.The.ui);
 			}
-			foreach (UIControl root in roots)
-			{
-				root.Realign();
-				Press(root);
-			}
+			Sort(controls);
+			foreach (UIControl root in controls)
+				Refresh(root);
+		}
+
+		static void Refresh(UIControl root)
+		{
+			root.Realign();
+			Press(root);
 		}
 
 		static void Sort(List<UIControl> list)
@@ -120,7 +114,7 @@ namespace Priralin
 			UIControl_Button button = c as UIControl_Button;
 			if (button != null)
 				button.Press();
-			foreach (UIControl child in c.children.ToArray())
+			foreach (UIControl child in c.children)
 				Press(child);
 		}
 	}

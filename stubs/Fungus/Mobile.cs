@@ -1,4 +1,4 @@
-// Stand-in for the Fungus package's Fungus.Mobile namespace, which the game only names in usings.
+// Stand-in for a plugin's namespace, which the game only names in usings.
 namespace Fungus.Mobile
 {
 }

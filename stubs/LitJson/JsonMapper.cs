@@ -5,11 +5,7 @@ namespace LitJson
 {
 	public static class JsonMapper
 	{
-		static JsonSerializerOptions options = new JsonSerializerOptions
-		{
-			IncludeFields = true,
-			ReadCommentHandling = JsonCommentHandling.Skip
-		};
+		static JsonSerializerOptions options = new JsonSerializerOptions { IncludeFields = true };
 
 		public static T ToObject<T>(string json)
 		{

@@ -1,38 +1,38 @@
 // Stand-in for Unity's player loop: starts a MonoBehaviour and runs its frames with the input the host gives.
 using System;
-using System.Collections.Generic;
 using System.Reflection;
 
 namespace UnityEngine
 {
 	public static class Player
 	{
-		static List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
+		static MonoBehaviour behaviour;
+		static MethodInfo update;
+		static MethodInfo onGUI;
 
 		public static T Start<T>() where T : MonoBehaviour, new()
 		{
-			behaviours.Clear();
 			Input.held = false;
 			Input.down = false;
 			Input.up = false;
 			Input.keysDown.Clear();
 			Input.acceleration = new Vector3(0f, 0f, -1f);
 			Time.deltaTime = 0f;
-			T behaviour = new T();
-			behaviours.Add(behaviour);
-			Call(behaviour, "Awake");
-			Call(behaviour, "Start");
-			return behaviour;
+			T started = new T();
+			behaviour = started;
+			update = Method("Update");
+			onGUI = Method("OnGUI");
+			Call(Method("Awake"));
+			Call(Method("Start"));
+			return started;
 		}
 
-		// one frame: Update of every behaviour, then OnGUI; the input edges last this frame only
+		// one frame: Update, then OnGUI; the input edges last this frame only
 		public static void Frame()
 		{
 			Time.deltaTime = 1f / 30f;
-			foreach (MonoBehaviour b in behaviours.ToArray())
-				Call(b, "Update");
-			foreach (MonoBehaviour b in behaviours.ToArray())
-				Call(b, "OnGUI");
+			Call(update);
+			Call(onGUI);
 			Input.down = false;
 			Input.up = false;
 			Input.keysDown.Clear();
@@ -77,19 +77,16 @@ namespace UnityEngine
 			Input.keysDown.Add(key);
 		}
 
-		static void Call(MonoBehaviour b, string method)
+		// the behaviour's method of that name, public or not (null when it has none)
+		static MethodInfo Method(string name)
 		{
-			MethodInfo m = b.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
-			if (m == null)
-				return;
-			try
-			{
-				m.Invoke(b, null);
-			}
-			catch (TargetInvocationException e)
-			{
-				System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw();
-			}
+			return behaviour.GetType().GetMethod(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
+		}
+
+		static void Call(MethodInfo m)
+		{
+			if (m != null)
+				m.Invoke(behaviour, BindingFlags.DoNotWrapExceptions, null, null, null);
 		}
 	}
 }

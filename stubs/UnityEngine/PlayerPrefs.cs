@@ -41,12 +41,6 @@ namespace UnityEngine
 			return values.ContainsKey(key);
 		}
 
-		public static void DeleteKey(string key)
-		{
-			values.Remove(key);
-			Save();
-		}
-
 		public static void DeleteAll()
 		{
 			values.Clear();
@@ -60,7 +54,7 @@ namespace UnityEngine
 		}
 
 		// one line a key: kind (i, f, s), tab, key, tab, value; \ \t \n \r escaped
-		public static void Save()
+		static void Save()
 		{
 			if (file == null)
 				return;

@@ -15,7 +15,7 @@ namespace UnityEngine
 				return new TextAsset(File.ReadAllBytes(file));
 			if (path.ToLowerInvariant().Contains("sound"))
 				return new AudioClip();
-			return new Texture2D(128, 128);
+			return new Texture2D();
 		}
 
 		public static void UnloadAsset(Object assetToUnload)
@@ -42,19 +42,11 @@ namespace UnityEngine
 
 	public class Texture : Object
 	{
-		public int width;
-		public int height;
 	}
 
 	// blank: every pixel is transparent
 	public class Texture2D : Texture
 	{
-		public Texture2D(int width, int height)
-		{
-			this.width = width;
-			this.height = height;
-		}
-
 		public Color GetPixel(int x, int y)
 		{
 			return Color.clear;
@@ -64,6 +56,5 @@ namespace UnityEngine
 	// silent
 	public class AudioClip : Object
 	{
-		public float length;
 	}
 }

@@ -13,11 +13,8 @@ namespace UnityEngine
 
 		public WWW(string url)
 		{
-			this.url = url;
 			request = Task.Run(() => client.GetStringAsync(url));
 		}
-
-		public string url { get; private set; }
 
 		public bool isDone { get { return request.IsCompleted; } }
 
