@@ -70,16 +70,21 @@ public class CharacterControl_Climb
 	// the platform whose top the pet's feet cross while falling from oldBottom to newBottom, or null
 	public Platform FindLanding(float oldBottom, float newBottom)
 	{
-		for (int i = 0; i < ClimbScreen.NUM_PLATFORMS; i++)
+		return FindLanding(screen.platforms, position.x, 0.3f * CHAR_WIDTH, oldBottom, newBottom);
+	}
+
+	// shared with the Skate controller: x within margin of a platform's ends
+	public static Platform FindLanding(Platform[] platforms, float x, float margin, float oldBottom, float newBottom)
+	{
+		foreach (Platform p in platforms)
 		{
-			Platform p = screen.platforms[i];
 			if (p == null)
 			{
 				continue;
 			}
 			if (oldBottom >= p.position.y && newBottom <= p.position.y
-			    && position.x > p.position.x - 0.3f * CHAR_WIDTH
-			    && position.x < p.position.x + p.width + 0.3f * CHAR_WIDTH)
+			    && x > p.position.x - margin
+			    && x < p.position.x + p.width + margin)
 			{
 				return p;
 			}

@@ -82,21 +82,7 @@ public class CharacterControl_Jump
 	// the platform under x whose top the pet's feet cross going from oldBottom to newBottom, or null
 	public Platform FindPlatform(float oldBottom, float newBottom)
 	{
-		for (int i = 0; i < JumpScreen.NUM_PLATFORMS; i++)
-		{
-			Platform p = screen.platforms[i];
-			if (p == null)
-			{
-				continue;
-			}
-			if (oldBottom >= p.position.y && newBottom <= p.position.y
-			    && position.x > p.position.x - 0.3f * CHAR_WIDTH
-			    && position.x < p.position.x + p.width + 0.3f * CHAR_WIDTH)
-			{
-				return p;
-			}
-		}
-		return null;
+		return CharacterControl_Climb.FindLanding(screen.platforms, position.x, 0.3f * CHAR_WIDTH, oldBottom, newBottom);
 	}
 
 	public void Update(float elapsed)
