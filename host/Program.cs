@@ -110,6 +110,9 @@ public static class Program
 					string text = c.GetText();
 					if (text != null)
 						sb.Append(" \"").Append(text.Replace("\n", "\\n")).Append('"');
+					UIControl_Checkbox box = c as UIControl_Checkbox;
+					if (box != null && box.IsChecked())
+						sb.Append(" checked");
 					sb.Append('\n');
 				}
 				output = sb.ToString();

@@ -39,7 +39,42 @@ public class UITests
 		Play.Run("wait 0.2\ntapon Stats_ButtonAdd\ntapon Stats_ButtonAdd");
 		Assert.Contains("Heart_LevelText (250,150,128,96) \"2\"", Play.Run("screen"));
 		Play.Run("tapon Demo_Checkbox\ntapon Stats_ButtonAdd");
-		Assert.Contains("\"4\"", Play.Run("screen"));
+		string screen = Play.Run("screen");
+		Assert.Contains("\"4\"", screen);
+		Assert.Contains("Demo_Checkbox (100,300,64,64) checked", screen);
+		Play.Run("tapon Demo_Checkbox\ntapon Stats_ButtonAdd");
+		screen = Play.Run("screen");
+		Assert.Contains("\"5\"", screen);
+		Assert.DoesNotContain("checked", screen);
+	}
+
+	// as the README shows it, while the game runs
+	[Fact]
+	public void MenuOptionStarsFromSavedScoresAndPriceTag()
+	{
+		PlayerPrefs.DeleteAll();
+		Play.Start("--start", "game");
+		PlayerPrefs.SetFloat("BestCharTime_1", 95f);
+		PlayerPrefs.SetFloat("BestCharSimon_1", 4f);
+		PlayerPrefs.SetInt("CharacterLevel_1", 3);
+		MenuOption option = new MenuOption();
+		option.characterIndex = 1;
+		option.rarity = 3;
+		option.ctrl_Stars = option.CreateStarsFront(32, 0);
+		string[] ids = { "Store_StarHighlighted_Sing", "Store_StarDisabled", "Store_StarDisabled", "Store_StarDisabled", "Store_StarHighlighted" };
+		for (int i = 0; i < 5; i++)
+			Assert.Contains(ids[i] + " (" + (32 * i) + ",0,32,32)", Play.Run("screen"));
+		option.iapId = "com.priralin.minimonsters.iap1";
+		option.ctrl_Title = new UIControl_Text();
+		option.ctrl_Title.SetText("Bag of Piggies");
+		option.ctrl_Price = new UIControl_Text();
+		option.UpdatePriceTag();
+		Assert.Equal("USD 2.99", option.ctrl_Price.GetText());
+		option.Update();
+		Assert.Equal("for sale", option.ctrl_Price.GetText());
+		option.Highlight(true);
+		option.Update();
+		Assert.Equal("selected", option.ctrl_Price.GetText());
 	}
 
 	[Fact]
