@@ -39,6 +39,7 @@ public class HomeScreen : FixedScreen
 				if (this.fbReward != null && this.fixedRoot != null)
 				{
 					this.fixedRoot.Remove(this.fbReward);
+					this.fbReward = null;
 					this.game.Marbles += 5;
 				}
 				return;
@@ -55,6 +56,7 @@ public class HomeScreen : FixedScreen
 				if (this.eReward != null && this.fixedRoot != null)
 				{
 					this.fixedRoot.Remove(this.eReward);
+					this.eReward = null;
 					this.game.Marbles += 5;
 				}
 				break;

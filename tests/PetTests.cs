@@ -149,7 +149,12 @@ public class PetTests
 		int marbles = game.The.Marbles;
 		Assert.Contains("[url] https://www.facebook.com/", Play.Run("tapon moveButton2\nwait 1"));
 		Assert.Equal(marbles + 5, game.The.Marbles);
+		// pressed again in the same visit, at its corner beside the pet now standing there: opens, pays nothing
+		Assert.Contains("[url] https://www.facebook.com/", Play.Run("tap 468 172\nwait 1"));
+		Assert.Equal(marbles + 5, game.The.Marbles);
 		Assert.Contains("[mail]", Play.Run("tapon moveButton3\nwait 1"));
+		Assert.Equal(marbles + 10, game.The.Marbles);
+		Assert.Contains("[mail]", Play.Run("tap 632 172\nwait 1"));
 		Assert.Equal(marbles + 10, game.The.Marbles);
 		Play.Start();
 		Play.Run("wait 5\ntapon moveButton2\nwait 1\ntapon moveButton3\nwait 1");
