@@ -136,8 +136,11 @@ public static class Program
 	static UIControl Find(string id)
 	{
 		foreach (UIControl c in Visible())
-			if (c.id == id)
+		{
+			Vector2 middle = new Vector2(c.rect.x + c.rect.width / 2, c.rect.y + c.rect.height / 2);
+			if (c.id == id && new Rect(0, 0, Screen.width, Screen.height).Contains(middle))
 				return c;
+		}
 		return null;
 	}
 

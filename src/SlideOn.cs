@@ -86,7 +86,6 @@ public class SlideOn : Messenger
 				FinishedSlideIn();
 				return;
 			}
-			Place();
 		}
 		else if (state == STATE_OUT)
 		{
@@ -98,8 +97,8 @@ public class SlideOn : Messenger
 				FinishedSlideOut();
 				return;
 			}
-			Place();
 		}
+		Place();
 	}
 
 	// The root's place: the template's, a screen away along the direction at the start of a slide.

@@ -89,6 +89,11 @@ public class PetTests
 		Assert.Contains("\"Get More Piggies?\"", Buy(4));	// Golden Bunny, 50 piggies
 		Play.Run("wait 1");
 		Assert.IsType<MoneyStore>(game.CurrentScreen.mainPop);
+		Assert.Contains("homeStorePop (82,31,778,614)", Play.Run("screen"));	// on the screen, where the store stood
+		Play.Run("tapon closeButton\nwait 1");
+		Assert.Null(game.CurrentScreen.mainPop);
+		Play.Run("tapon moveButton2\nwait 2");
+		Assert.IsType<PetStore>(game.CurrentScreen.mainPop);
 	}
 
 	[Fact]
