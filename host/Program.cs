@@ -107,6 +107,9 @@ public static class Program
 					sb.Append(c.GetType().Name).Append(' ').Append(c.id ?? "-").Append(" (")
 						.Append(Pixel(r.x)).Append(',').Append(Pixel(r.y)).Append(',')
 						.Append(Pixel(r.width)).Append(',').Append(Pixel(r.height)).Append(')');
+					string image = c.info.spriteId ?? c.info.customTexture;
+					if (image != null)
+						sb.Append(" [").Append(image).Append(']');
 					string text = c.GetText();
 					if (text != null)
 						sb.Append(" \"").Append(text.Replace("\n", "\\n")).Append('"');

@@ -37,11 +37,11 @@ public class UITests
 		PlayerPrefs.DeleteAll();
 		Play.Start("--start", "UISystemDemo");
 		Play.Run("wait 0.2\ntapon Stats_ButtonAdd\ntapon Stats_ButtonAdd");
-		Assert.Contains("Heart_LevelText (250,150,128,96) \"2\"", Play.Run("screen"));
+		Assert.Contains("Heart_LevelText (250,150,128,96) [Heart_LevelText] \"2\"", Play.Run("screen"));
 		Play.Run("tapon Demo_Checkbox\ntapon Stats_ButtonAdd");
 		string screen = Play.Run("screen");
 		Assert.Contains("\"4\"", screen);
-		Assert.Contains("Demo_Checkbox (100,300,64,64) checked", screen);
+		Assert.Contains("Demo_Checkbox (100,300,64,64) [Demo_Checkbox] checked", screen);
 		Play.Run("tapon Demo_Checkbox\ntapon Stats_ButtonAdd");
 		screen = Play.Run("screen");
 		Assert.Contains("\"5\"", screen);
