@@ -344,10 +344,7 @@ public class ClimbScreen : CompetitionScreen
 		{
 			collectables[nextCollect].RemoveControl();
 		}
-		else
-		{
-			collectables[nextCollect] = new Collectable(idx, this);
-		}
+		collectables[nextCollect] = new Collectable(idx, this);
 		collectables[nextCollect].position = pos;
 		collectables[nextCollect].width = COLLECT_WIDTH;
 		collectables[nextCollect].depthPerc = 1.0f;

@@ -43,7 +43,7 @@ public class Collectable
 	
 	public UnityEngine.Vector2 CentrePos()
 	{
-		return new UnityEngine.Vector2(position.x + width, position.y + (width * depthPerc));
+		return new UnityEngine.Vector2(position.x + (width * 0.5f), position.y - (width * depthPerc * 0.5f));
 	}
 
 	public void AddControl()

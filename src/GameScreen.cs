@@ -48,6 +48,7 @@ public abstract class GameScreen : Messenger
 		fadeAlpha = 0.0f;
 		
 		hadBlackRender = false;
+		calledCallback = false;
 	}
 	
 	public virtual void ForceMove( Vector2 pos )
@@ -140,8 +141,6 @@ public abstract class GameScreen : Messenger
 			if ( alp >= 1.0f )
 			{
 				hadBlackRender = true;
-				
-				calledCallback = false;
 				
 				alp = 1.0f;
 			}

@@ -205,7 +205,7 @@ public class MenuOption
     }
 
     public bool Clicked() {
-        bool hit = ctrl_Button.Clicked();
+        bool hit = ctrl_Button != null && ctrl_Button.Clicked();
 
         if ( ctrl_Title != null && ctrl_Title.GetText().CompareTo("Restore Purchases") == 0) {
             //Ask for to restore

@@ -16,7 +16,7 @@ public class Particle2D
 	protected string imageName;
 	protected Color tint;
 	protected int layer;	
-	private UIControl_TextureRegion particleImage;
+	public UIControl_TextureRegion particleImage;
 	
 	private ParticleManager2D manager;
 	

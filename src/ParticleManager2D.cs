@@ -53,6 +53,7 @@ public class ParticleManager2D {
 		for (Particle2D curr = particleList[layer], next = null; curr != null; curr = next)
 		{
 			next = curr.Next;
+			UISystem.RemoveControl(curr.particleImage);
 			RemoveParticle(curr);
 		}
 	}

@@ -280,7 +280,7 @@ public class SingScreen : CompetitionScreen
             crowdControl.SetDimensions(dims);
             game.SetNoStretchUVs(crowdControl, 1280, 720, Screen.width, Screen.height);
            
-            crowdControl.SetPos(crowdControl.GetPos().x, crowdControl.GetPos().y);
+            crowdControl.SetPos(crowdControl.GetPos().x, crowdControl.GetPos().y + Screen.height * 0.15f);
         }
         
         
@@ -1002,7 +1002,7 @@ public class SingScreen : CompetitionScreen
             currentTime = totalTime +  currentTime;
         }
         
-        return currentTime * songButtonAdjust;
+        return currentTime * songButtonAdjust * currentUseCompressor;
     }
 
     public float GetCheckTime()
@@ -1043,7 +1043,7 @@ public class SingScreen : CompetitionScreen
         {
             if (buttons[i].Requires[id])
             {
-                if (buttons[i].InRange)
+                if (buttons[i].InRange && (i != nextButton || nextRequirements[id]))
                 {
                     return i;
                 }
@@ -1259,7 +1259,6 @@ public class SingScreen : CompetitionScreen
         {
             backChangetimer -= elapsed;
         }
-        timeAdjuster = timeAdjuster + timeAdjusterPerSec * elapsed;
 
         if (null != mainPop)
         {
@@ -1278,6 +1277,7 @@ public class SingScreen : CompetitionScreen
         }
         else
         {            
+            timeAdjuster = timeAdjuster + timeAdjusterPerSec * elapsed;
             for (int i = 0; i < 4; i++)
             {
                 if (missTimers[i] > 0)

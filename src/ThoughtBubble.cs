@@ -44,6 +44,10 @@ public class ThoughtBubble
 			
 			root = null;
 		}
+		rendering = false;
+		lastDim = "";
+		lastZ = 1000.0f;
+		lastOn = -1;
 	}
 	
 	public void StartRendering()

@@ -93,11 +93,21 @@ public class MinigameTests
 		ClimbScreen pogo = game.The.climbScreen;
 		Assert.Same(pogo, game.CurrentScreen);
 		Play.Run("wait 2");
-		Vector2 atPet = pogo.theGuy.position - new Vector2(ClimbScreen.COLLECT_WIDTH, ClimbScreen.COLLECT_WIDTH);
+		// drawn with its middle on the pet (its position is its top-left corner, y up)
+		Vector2 atPet = pogo.theGuy.position + new Vector2(-ClimbScreen.COLLECT_WIDTH / 2, ClimbScreen.COLLECT_WIDTH / 2);
 		pogo.AddCollectable(atPet, ClimbScreen.COLLECTABLE_TYPE_MAGNET);
 		Player.Frame();
 		Assert.Equal("Magnet!", Label("upgradeText"));
 		Assert.True(pogo.CheckMagnetRange() > 0f);
+		// a star over the pet's right side is collected, and its slot, reused after forty more, holds the new one
+		int slot = pogo.nextCollect;
+		pogo.AddCollectable(pogo.theGuy.position + new Vector2(0.04f, ClimbScreen.COLLECT_WIDTH / 2), ClimbScreen.COLLECTABLE_TYPE_CARROT);
+		Player.Frame();
+		Assert.Equal(1000, pogo.collectables[slot].moveType);
+		for (int i = 0; i < ClimbScreen.NUM_COLLECTABLES; i++)
+			pogo.AddCollectable(pogo.theGuy.position + new Vector2(0f, 5f), ClimbScreen.COLLECTABLE_TYPE_HEART);
+		Assert.Equal(ClimbScreen.COLLECTABLE_TYPE_HEART, pogo.collectables[slot].typeIdx);
+		Assert.Equal(-1, pogo.collectables[slot].moveType);
 
 		Assert.True(PlayUntil<WinPopup>(pogo, () => SteerPogo(pogo), 4000));
 		Assert.True(pogo.xp > 0);
@@ -141,17 +151,38 @@ public class MinigameTests
 		return TapMonster(memory, memory.runChars[memory.currentRunPos]);
 	}
 
-	// Music: taps the lane of a note that has come down to the press buttons
+	// Music: taps the lane of a note that has come down to the press buttons (of a chord, a lane not yet tapped)
+	static UIControl tappedNote;
 	static string TapArrivedNote()
 	{
 		float laneWidth = game.GetFretboardInnerWidth() / 4;
 		foreach (UIControl c in UISystem.controls)
 		{
-			if (c.id != null && c.id.StartsWith("Button_") && c.visible
+			if (c.id != null && c.id.StartsWith("Button_") && c.visible && c != tappedNote
 			    && c.rect.y + c.rect.height / 2 > 0.76f * Screen.height && c.rect.y + c.rect.height / 2 < 0.88f * Screen.height)
+			{
+				tappedNote = c;
 				return "tapon PressButton_" + (1 + (int)((c.rect.x + c.rect.width / 2 - game.GetFretboardInnerStartX()) / laneWidth));
+			}
 		}
 		return "";
+	}
+
+	// Music: two notes side by side (a chord) have come down to the press buttons
+	static bool ChordArrived()
+	{
+		System.Collections.Generic.List<float> heights = new System.Collections.Generic.List<float>();
+		foreach (UIControl c in UISystem.controls)
+		{
+			if (c.id != null && c.id.StartsWith("Button_") && c.visible
+			    && c.rect.y + c.rect.height / 2 > 0.76f * Screen.height && c.rect.y + c.rect.height / 2 < 0.88f * Screen.height)
+			{
+				if (heights.Contains(c.rect.y))
+					return true;
+				heights.Add(c.rect.y);
+			}
+		}
+		return false;
 	}
 
 	[Fact]
@@ -189,9 +220,21 @@ public class MinigameTests
 		Assert.Same(music, game.CurrentScreen);
 		Assert.True(PlayUntil<ContinuePopup>(music, null, 1200, false));
 		Assert.Contains("Cross_Image", Play.Run("screen"));
+		game.ParticleManager.RemoveAllParticles();
+		Assert.DoesNotContain("Cross_Image", Play.Run("screen"));
 
 		TapUntilGone(music, "buttonRetry");
 		Play.Run("wait 3");
+		// one lane of a chord pressed twice counts once
+		for (int i = 0; i < 2000 && !ChordArrived(); i++)
+		{
+			Play.Run(TapArrivedNote());
+			Player.Frame();
+		}
+		int xp = music.xp;
+		string tap = TapArrivedNote();
+		Play.Run(tap + "\n" + tap);
+		Assert.Equal(xp + 1, music.xp);
 		Assert.True(PlayUntil<WinPopup>(music, TapArrivedNote, 4000, false));
 		Assert.True(music.xp > 20);
 		Assert.True(music.goScore > music.aimTime);

@@ -152,7 +152,8 @@ public class PetTests
 	{
 		AtHome();
 		int marbles = game.The.Marbles;
-		Assert.Contains("[url] https://www.facebook.com/", Play.Run("tapon moveButton2\nwait 1"));
+		// the pet walks there from wherever it stood, in under 4 seconds
+		Assert.Contains("[url] https://www.facebook.com/", Play.Run("tapon moveButton2\nwait 4"));
 		Assert.Equal(marbles + 5, game.The.Marbles);
 		// pressed again in the same visit, at its corner beside the pet now standing there: opens, pays nothing
 		Assert.Contains("[url] https://www.facebook.com/", Play.Run("tap 468 172\nwait 1"));

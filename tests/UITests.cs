@@ -75,6 +75,7 @@ public class UITests
 		option.Highlight(true);
 		option.Update();
 		Assert.Equal("selected", option.ctrl_Price.GetText());
+		Assert.False(option.Clicked());	// it has no button
 	}
 
 	[Fact]
