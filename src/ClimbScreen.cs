@@ -253,8 +253,10 @@ public class ClimbScreen : CompetitionScreen
 		
 		float offset0 = off * layer1;
 		while (offset0 > 0.5f) offset0--;
+		while (offset0 < -0.5f) offset0++;
 		float offset1 = off * layer2;
 		while (offset1 > 0.5f) offset1--;
+		while (offset1 < -0.5f) offset1++;
 		
 		float offYset0 = offY * layer1;
 		while (offYset0 > 0.5f) offYset0--;

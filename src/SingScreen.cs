@@ -373,7 +373,7 @@ public class SingScreen : CompetitionScreen
             Rect butDims = new Rect(butCentPos.x - smallButtonWidth / 2, butCentPos.y - 1.2f*smallButtonWidth, smallButtonWidth, 3*smallButtonWidth);
             pressControls[i].SetDimensions(butDims);
             
-            if (pressControls[i].IsPressedOnce())
+            if (pressControls[i].IsPressedOnce() && infoPop == null && mainPop == null)
             {
                 int butIdx = ButtonInRange(i);
                 if (butIdx >= 0)
@@ -1043,7 +1043,7 @@ public class SingScreen : CompetitionScreen
         {
             if (buttons[i].Requires[id])
             {
-                if (buttons[i].InRange && (i != nextButton || nextRequirements[id]))
+                if (buttons[i].InRange && i == nextButton && nextRequirements[id])
                 {
                     return i;
                 }

@@ -215,9 +215,13 @@ public class MinigameTests
 	public void MusicTapsInTimeTickAndRaiseTheBarMissesEmptyIt()
 	{
 		NewUserInGamesRoom();
-		Play.Run("tapon moveButton4\nwait 4");
+		Play.Run("tapon moveButton4\nwait 1.5");
 		SingScreen music = game.The.singScreen;
 		Assert.Same(music, game.CurrentScreen);
+		// a lane tapped while the level's banner shows is no miss
+		Assert.NotNull(music.infoPop);
+		Assert.DoesNotContain("Cross_Image", Play.Run("tapon PressButton_2\nscreen"));
+		Play.Run("wait 2.5");
 		Assert.True(PlayUntil<ContinuePopup>(music, null, 1200, false));
 		Assert.Contains("Cross_Image", Play.Run("screen"));
 		game.ParticleManager.RemoveAllParticles();
