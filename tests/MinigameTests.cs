@@ -151,15 +151,21 @@ public class MinigameTests
 		return TapMonster(memory, memory.runChars[memory.currentRunPos]);
 	}
 
-	// Music: taps the lane of a note that has come down to the press buttons (of a chord, a lane not yet tapped)
+	// Music: a note that has come down to the press buttons
+	static bool Arrived(UIControl c)
+	{
+		return c.id != null && c.id.StartsWith("Button_") && c.visible
+		    && c.rect.y + c.rect.height / 2 > 0.76f * Screen.height && c.rect.y + c.rect.height / 2 < 0.88f * Screen.height;
+	}
+
+	// Music: taps the lane of an arrived note (of a chord, a lane not yet tapped)
 	static UIControl tappedNote;
 	static string TapArrivedNote()
 	{
 		float laneWidth = game.GetFretboardInnerWidth() / 4;
 		foreach (UIControl c in UISystem.controls)
 		{
-			if (c.id != null && c.id.StartsWith("Button_") && c.visible && c != tappedNote
-			    && c.rect.y + c.rect.height / 2 > 0.76f * Screen.height && c.rect.y + c.rect.height / 2 < 0.88f * Screen.height)
+			if (c != tappedNote && Arrived(c))
 			{
 				tappedNote = c;
 				return "tapon PressButton_" + (1 + (int)((c.rect.x + c.rect.width / 2 - game.GetFretboardInnerStartX()) / laneWidth));
@@ -168,14 +174,13 @@ public class MinigameTests
 		return "";
 	}
 
-	// Music: two notes side by side (a chord) have come down to the press buttons
+	// Music: two arrived notes side by side (a chord)
 	static bool ChordArrived()
 	{
 		System.Collections.Generic.List<float> heights = new System.Collections.Generic.List<float>();
 		foreach (UIControl c in UISystem.controls)
 		{
-			if (c.id != null && c.id.StartsWith("Button_") && c.visible
-			    && c.rect.y + c.rect.height / 2 > 0.76f * Screen.height && c.rect.y + c.rect.height / 2 < 0.88f * Screen.height)
+			if (Arrived(c))
 			{
 				if (heights.Contains(c.rect.y))
 					return true;
