@@ -18,9 +18,9 @@ public class ContinuePopup : SlideOn {
     }
     public override void AddControls() {
         base.AddControls();
-        buttonCont = ((Priralin.UIControl_Container)game.The.ui).FindControl<Priralin.UIControl_Button>("buttonCont", true);
-        buttonRetry = ((Priralin.UIControl_Container)game.The.ui).FindControl<Priralin.UIControl_Button>("buttonRetry", true);
-        buttonHome = ((Priralin.UIControl_Container)game.The.ui).FindControl<Priralin.UIControl_Button>("buttonHome", true);
+        buttonCont = game.The.ui.FindControl<Priralin.UIControl_Button>("buttonCont", true);
+        buttonRetry = game.The.ui.FindControl<Priralin.UIControl_Button>("buttonRetry", true);
+        buttonHome = game.The.ui.FindControl<Priralin.UIControl_Button>("buttonHome", true);
         for (int i = 0; i < 2; i++) {
             Priralin.UIControl_Label label = root.FindControl<Priralin.UIControl_Label>("minusText" + i, true);
             Priralin.UIControl_Sprite sprite = root.FindControl<Priralin.UIControl_Sprite>("minusSprite" + i, true);

@@ -149,7 +149,7 @@ public abstract class GameScreen : Messenger
 			
 			GUI.color = new Color( 1.0f, 1.0f, 1.0f, alp );
 			
-			GUI.DrawTexture( new Rect( 0.0f, 0.0f, (float)Screen.width, (float)Screen.height ), fadeImage );
+			GUI.DrawTexture( new Rect( 0.0f, 0.0f, Screen.width, Screen.height ), fadeImage );
 			
 			GUI.color = new Color( 1.0f, 1.0f, 1.0f, 1.0f );
 		}

@@ -140,10 +140,10 @@ public class HomeCharacterPopup : SlideOn
 	public void AddStars()
 	{
 		Character ch = this.theCharCtrl.theChar;
-		this.newStarsSkate = this.game.CreateNewStars((int)ch.type.typeId, ch.levelProg[2].LevelComplete, 1);
-		this.newStarsPogo = this.game.CreateNewStars((int)ch.type.typeId, ch.levelProg[0].LevelComplete, 3);
-		this.newStarsSimon = this.game.CreateNewStars((int)ch.type.typeId, ch.levelProg[1].LevelComplete, 2);
-		this.newStarsMusic = this.game.CreateNewStars((int)ch.type.typeId, ch.levelProg[3].LevelComplete, 0);
+		this.newStarsSkate = this.game.CreateNewStars(ch.type.typeId, ch.levelProg[2].LevelComplete, 1);
+		this.newStarsPogo = this.game.CreateNewStars(ch.type.typeId, ch.levelProg[0].LevelComplete, 3);
+		this.newStarsSimon = this.game.CreateNewStars(ch.type.typeId, ch.levelProg[1].LevelComplete, 2);
+		this.newStarsMusic = this.game.CreateNewStars(ch.type.typeId, ch.levelProg[3].LevelComplete, 0);
 	}
 	public void UpdateNewStarPositions()
 	{

@@ -35,7 +35,7 @@ public class HomeScreen : FixedScreen
 			case 2:
 				UnityEngine.Application.OpenURL("https://www.facebook.com/pages/Mini-Monster-Pets/100000000000000");
 				this.pressTimer = 0.1f;
-				UnityEngine.PlayerPrefs.SetInt("FBLiked", (int)System.DateTime.Now.DayOfYear);
+				UnityEngine.PlayerPrefs.SetInt("FBLiked", System.DateTime.Now.DayOfYear);
 				if (this.fbReward != null && this.fixedRoot != null)
 				{
 					this.fixedRoot.Remove(this.fbReward);
@@ -52,7 +52,7 @@ public class HomeScreen : FixedScreen
 				body += ">www.petgame.example/mini-monster-pets</a><br><br>Its SO CUTE!";
 				this.game.showEmailComposer(string.Empty, "Mini Monster Pets!", body, true);
 				this.pressTimer = 0.1f;
-				UnityEngine.PlayerPrefs.SetInt("EMailClicked", (int)System.DateTime.Now.DayOfYear);
+				UnityEngine.PlayerPrefs.SetInt("EMailClicked", System.DateTime.Now.DayOfYear);
 				if (this.eReward != null && this.fixedRoot != null)
 				{
 					this.fixedRoot.Remove(this.eReward);
@@ -101,7 +101,7 @@ public class HomeScreen : FixedScreen
 				if (this.selectedChar >= 0)
 				{
 					Character theCharacter = this.charControllers[this.selectedChar].theChar;
-					this.game.GoToMall((int)theCharacter.charId, true);
+					this.game.GoToMall(theCharacter.charId, true);
 				}
 				else
 				{
@@ -111,7 +111,7 @@ public class HomeScreen : FixedScreen
 			case 1:
 			{
 				Character theCharacter2 = this.charControllers[this.selectedChar].theChar;
-				this.game.GoToGamesRoom((int)theCharacter2.charId, true);
+				this.game.GoToGamesRoom(theCharacter2.charId, true);
 				break;
 			}
 			default:

@@ -193,7 +193,7 @@ public void MovePlaybackTo(int pos)
 public void StartUserPlay()
 {
 	state = STATE_USERPLAY;
-	timer = (float)(USER_TIME*runLength);
+	timer = USER_TIME*runLength;
 	currentRunPos = 0;
 	currentChar = -1;
 }

@@ -362,7 +362,7 @@ public class SingScreen : CompetitionScreen
             {
                 ourTime += " ";
             }
-            ((UIControl_TextWithBackground)textControl).SetText(ourTime);
+            textControl.SetText(ourTime);
         }
         
         float smallButtonWidth = game.GetFretboardInnerWidth()* 0.25f;
@@ -406,9 +406,9 @@ public class SingScreen : CompetitionScreen
 
         float ratio = max / 255f;
 
-        float r = ratio * (foo * ((float)lightCol[idx].r) + (1f - foo) * ((float)nextLightCol[idx].r));
-        float g = ratio * (foo * ((float)lightCol[idx].g) + (1f - foo) * ((float)nextLightCol[idx].g));
-        float b = ratio * (foo * ((float)lightCol[idx].b) + (1f - foo) * ((float)nextLightCol[idx].b));
+        float r = ratio * (foo * lightCol[idx].r + (1f - foo) * nextLightCol[idx].r);
+        float g = ratio * (foo * lightCol[idx].g + (1f - foo) * nextLightCol[idx].g);
+        float b = ratio * (foo * lightCol[idx].b + (1f - foo) * nextLightCol[idx].b);
 
         return new Color(r, g, b, 1.0f);
     }

@@ -54,7 +54,7 @@ public class StatBars
 		{
 			bars[a].parent = statsRoot;
 			
-			bars[a].offset = "" + (((float)a) * separate * 100.0f) + "%h,0";
+			bars[a].offset = "" + (a * separate * 100.0f) + "%h,0";
 			
 			bars[a].AddControls();
 		}
