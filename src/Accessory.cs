@@ -118,7 +118,7 @@ public class Accessory
 			scale = 0.9f;
 		}
 
-		if (regionId < 2)
+		if (regionId < REGION_RIDE)
 		{
 			if (_theChar.type.placement == null)
 				_theChar.type.placement = new Placement(_theChar);

@@ -18,7 +18,7 @@ public class AccessoryStore : HomeStorePopup
 	
 	public override bool PressedIdx( int idx )
 	{
-		if ( state != 2 )
+		if ( state != STATE_SHOWN )
 			return false;
 		
 		StoreItemInfo info = storeInfos[idx];
@@ -62,7 +62,7 @@ public class AccessoryStore : HomeStorePopup
 			}
 		}
 		
-		if ( Wardrobe.OverFull() && state == 2 )
+		if ( Wardrobe.OverFull() && state == STATE_SHOWN )
 		{
 			StartSlideOut();
 		}

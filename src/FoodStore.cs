@@ -15,7 +15,7 @@ public class FoodStore : HomeStorePopup
 
 	public override bool PressedIdx(int idx)
 	{
-		if( state != 2 )
+		if( state != STATE_SHOWN )
 			return false;
 			
 		StoreItemInfo info = storeInfos[idx];

@@ -85,7 +85,7 @@ public abstract class GameScreen : Messenger
 		
 		if ( startIn )
 		{
-			mainPop.state = 2;
+			mainPop.state = SlideOn.STATE_SHOWN;
 		}
 		else
 		{

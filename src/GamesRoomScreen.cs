@@ -12,7 +12,7 @@ public class GamesRoomScreen : FixedScreen
 	public const int COMMAND_HIGHSCORES = 5;
 	public const int NUM_COMMANDS = 6;
 
-	public GamesRoomScreen() : base(6)
+	public GamesRoomScreen() : base(NUM_COMMANDS)
 	{
 		rootName = "gamesRoot";
 	}

@@ -57,9 +57,9 @@ public class Guy {
         }
     }
     public void ChangeExpression() {
-        int newImage = game.GeneralRandom.Next(0, 4);
+        int newImage = game.GeneralRandom.Next(0, NUM_GUY_IMAGES);
         while (newImage == currentImage) {
-            newImage = game.GeneralRandom.Next(0, 4);
+            newImage = game.GeneralRandom.Next(0, NUM_GUY_IMAGES);
         }
         currentImage = newImage;
         timeToChange = 0.5f + (float)game.GeneralRandom.NextDouble() * 1f;

@@ -8,8 +8,8 @@ public class HomeCharacterPopup : SlideOn
 	private UISpriteHelper[] newStarsMusic;
 	public string area = "Info";
 	public FixedScreen screen;
-	public Priralin.UIControl_Label[] homeText = new Priralin.UIControl_Label[9];
-	public Priralin.UIControl_Button[] tabs = new Priralin.UIControl_Button[3];
+	public Priralin.UIControl_Label[] homeText = new Priralin.UIControl_Label[NUM_TEXT];
+	public Priralin.UIControl_Button[] tabs = new Priralin.UIControl_Button[NUM_TABS];
 	public float pressTimer;
 	public Priralin.UIControl_Button closeButton;
 	public Priralin.UIControl_Button renameButton;
@@ -34,11 +34,11 @@ public class HomeCharacterPopup : SlideOn
 	{
 		base.RootCreated();
 		this.closeButton = this.root.FindControl<Priralin.UIControl_Button>("closeButton", true);
-		for (int i = 0; i < 9; i++)
+		for (int i = 0; i < NUM_TEXT; i++)
 		{
 			this.homeText[i] = this.root.FindControl<Priralin.UIControl_Label>("homeLine" + i, true);
 		}
-		for (int i = 0; i < 3; i++)
+		for (int i = 0; i < NUM_TABS; i++)
 		{
 			this.tabs[i] = this.root.FindControl<Priralin.UIControl_Button>("tab" + i, true);
 		}
@@ -70,26 +70,26 @@ public class HomeCharacterPopup : SlideOn
 		this.homeText[6].text = "Improves memory game performance";
 		this.homeText[7].text = "Confidence...";
 		this.homeText[8].text = "Improves music game performance";
-		if (ch.accessories[0] != null)
+		if (ch.accessories[Accessory.REGION_HAT] != null)
 		{
 			Priralin.UIControl_DrawCall dc = this.root.FindControl<Priralin.UIControl_DrawCall>("hat_texture", true);
 			dc.MakeInfoUnique();
-			string newSprite = ch.accessories[0].GetPath();
+			string newSprite = ch.accessories[Accessory.REGION_HAT].GetPath();
 			dc.info.customTexture = newSprite;
-			dc.info.color = ch.accessories[0].color;
+			dc.info.color = ch.accessories[Accessory.REGION_HAT].color;
 			Priralin.UIControl_Sprite spriteCTRL = this.root.FindControl<Priralin.UIControl_Sprite>("hat_sprite", true);
 			spriteCTRL.MakeInfoUnique();
-			spriteCTRL.info.color = ch.accessories[0].color;
+			spriteCTRL.info.color = ch.accessories[Accessory.REGION_HAT].color;
 		}
-		if (ch.accessories[1] != null)
+		if (ch.accessories[Accessory.REGION_GLASSES] != null)
 		{
 			Priralin.UIControl_DrawCall dc = this.root.FindControl<Priralin.UIControl_DrawCall>("glasses_texture", true);
 			dc.MakeInfoUnique();
-			string newSprite = ch.accessories[1].GetPath();
+			string newSprite = ch.accessories[Accessory.REGION_GLASSES].GetPath();
 			dc.info.customTexture = newSprite;
 			Priralin.UIControl_Sprite spriteCTRL = this.root.FindControl<Priralin.UIControl_Sprite>("glasses_sprite", true);
 			spriteCTRL.MakeInfoUnique();
-			spriteCTRL.info.color = ch.accessories[1].color;
+			spriteCTRL.info.color = ch.accessories[Accessory.REGION_GLASSES].color;
 		}
 		Priralin.UIControl_Label label = this.root.FindControl<Priralin.UIControl_Label>("homeBase1", true);
 		label.text = string.Empty + ch.agility;
@@ -129,21 +129,21 @@ public class HomeCharacterPopup : SlideOn
 		Character ch = this.theCharCtrl.theChar;
 		this.homeText[0].text = ch.name;
 		this.homeText[1].text = "Skate";
-		this.homeText[2].text = "Level Reached: " + (ch.levelProg[2].LevelComplete + 1);
+		this.homeText[2].text = "Level Reached: " + (ch.levelProg[GameScreen.MINIGAMES_SKATE].LevelComplete + 1);
 		this.homeText[3].text = "Pogo";
-		this.homeText[4].text = "Level Reached: " + (ch.levelProg[0].LevelComplete + 1);
+		this.homeText[4].text = "Level Reached: " + (ch.levelProg[GameScreen.MINIGAMES_POGO].LevelComplete + 1);
 		this.homeText[5].text = "Memory";
-		this.homeText[6].text = "Level Reached: " + (ch.levelProg[1].LevelComplete + 1);
+		this.homeText[6].text = "Level Reached: " + (ch.levelProg[GameScreen.MINIGAMES_MEMORY].LevelComplete + 1);
 		this.homeText[7].text = "Music";
-		this.homeText[8].text = "Level Reached: " + (ch.levelProg[3].LevelComplete + 1);
+		this.homeText[8].text = "Level Reached: " + (ch.levelProg[GameScreen.MINIGAMES_SING].LevelComplete + 1);
 	}
 	public void AddStars()
 	{
 		Character ch = this.theCharCtrl.theChar;
-		this.newStarsSkate = this.game.CreateNewStars(ch.type.typeId, ch.levelProg[2].LevelComplete, 1);
-		this.newStarsPogo = this.game.CreateNewStars(ch.type.typeId, ch.levelProg[0].LevelComplete, 3);
-		this.newStarsSimon = this.game.CreateNewStars(ch.type.typeId, ch.levelProg[1].LevelComplete, 2);
-		this.newStarsMusic = this.game.CreateNewStars(ch.type.typeId, ch.levelProg[3].LevelComplete, 0);
+		this.newStarsSkate = this.game.CreateNewStars(ch.type.typeId, ch.levelProg[GameScreen.MINIGAMES_SKATE].LevelComplete, 1);
+		this.newStarsPogo = this.game.CreateNewStars(ch.type.typeId, ch.levelProg[GameScreen.MINIGAMES_POGO].LevelComplete, 3);
+		this.newStarsSimon = this.game.CreateNewStars(ch.type.typeId, ch.levelProg[GameScreen.MINIGAMES_MEMORY].LevelComplete, 2);
+		this.newStarsMusic = this.game.CreateNewStars(ch.type.typeId, ch.levelProg[GameScreen.MINIGAMES_SING].LevelComplete, 0);
 	}
 	public void UpdateNewStarPositions()
 	{

@@ -14,7 +14,7 @@ public class HomeScreen : FixedScreen
 	Priralin.UIControl fbReward = null;
 	Priralin.UIControl eReward = null;
 	public HomeScreen()
-		: base(6)
+		: base(NUM_COMMANDS)
 	{
 		this.overridePositions = new UnityEngine.Vector2[2];
 		this.overridePositions[0] = new UnityEngine.Vector2(0.776f, 0.224f);
@@ -32,7 +32,7 @@ public class HomeScreen : FixedScreen
 		}
 		switch (this.destination)
 		{
-			case 2:
+			case COMMAND_FACEBOOK:
 				UnityEngine.Application.OpenURL("https://www.facebook.com/pages/Mini-Monster-Pets/100000000000000");
 				this.pressTimer = 0.1f;
 				UnityEngine.PlayerPrefs.SetInt("FBLiked", System.DateTime.Now.DayOfYear);
@@ -43,7 +43,7 @@ public class HomeScreen : FixedScreen
 					this.game.Marbles += 5;
 				}
 				return;
-			case 3:
+			case COMMAND_EMAIL:
 			{
 				string body = "Hey! Check out this great game I'm playing.<br><br><a href=";
 				body += '\"';
@@ -61,11 +61,11 @@ public class HomeScreen : FixedScreen
 				}
 				break;
 			}
-			case 4:
+			case COMMAND_WARDROBE:
 				this.AddWardrobePopup(0);
 				this.pressTimer = 0.1f;
 				break;
-			case 5:
+			case COMMAND_FRIDGE:
 				this.AddFoodStorePopup(0);
 				this.pressTimer = 0.1f;
 				break;
@@ -91,13 +91,13 @@ public class HomeScreen : FixedScreen
 		}
 		if (this.selectedChar < 0)
 		{
-			option = 0;
+			option = COMMAND_SHOP;
 		}
 		this.RemoveControls();
 		bool goToScreen = false;
 		switch (option)
 		{
-			case 0:
+			case COMMAND_SHOP:
 				if (this.selectedChar >= 0)
 				{
 					Character theCharacter = this.charControllers[this.selectedChar].theChar;
@@ -108,7 +108,7 @@ public class HomeScreen : FixedScreen
 					this.game.GoToMall(-1, true);
 				}
 				break;
-			case 1:
+			case COMMAND_GAMES:
 			{
 				Character theCharacter2 = this.charControllers[this.selectedChar].theChar;
 				this.game.GoToGamesRoom(theCharacter2.charId, true);

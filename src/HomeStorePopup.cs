@@ -370,7 +370,7 @@ public class HomeStorePopup : SlideOn
 	
 	public void CheckButtonPresses()
 	{
-		if(this.state == 2)
+		if(this.state == STATE_SHOWN)
 		{
 			if (InAppPurchaseManager.Get().CountPendingTransactions() != 0)
 			{

@@ -105,7 +105,7 @@ public class LoadingScreen : GameScreen
         game.ReScheduleNotifications();
         if (game.NumCharacters < 1)
         {
-            game.GoToMall(-2);
+            game.GoToMall(StateID.NONE);
         }
         else
         {

@@ -73,7 +73,7 @@ public class PetStore : HomeStorePopup
 	
 	public override bool PressedIdx(int idx)
 	{		
-		if(this.state != 2)
+		if(this.state != STATE_SHOWN)
 			return false;
 		
 		CharacterType ch = Characters.The().types[idx];
@@ -159,7 +159,7 @@ public class PetStore : HomeStorePopup
 		
 		store.Add(surePan);
 		
-		mode = 2;
+		mode = MODE_SURE;
 		
 		this.root.DrawCallChanged();
 		this.root.Realign();		
@@ -209,7 +209,7 @@ public class PetStore : HomeStorePopup
 		this.root.DrawCallChanged();
 		this.root.Realign();
 		
-		mode = 1;
+		mode = MODE_STORE;
 	}
 	
 	public override void Cleanup ()

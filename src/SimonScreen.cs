@@ -258,7 +258,7 @@ public override void NewGame(Character cha)
 	this.charIdx = cha.charId;	
 	
 	xp = 0;
-	progress = cha.levelProg[1];
+	progress = cha.levelProg[MINIGAMES_MEMORY];
 	progress.StartLastLevel();
 		
 	if(progress.currentLevel < 3){
@@ -432,7 +432,7 @@ public void UpdateUserPlay(float elapsed)
 				pos.x -= 0.05f*game.ScreenHOverWid();
 				pos.y -= 0.15f;
 				
-				if ((presentsCollected < 5) && (Random.value<presentChance))
+				if ((presentsCollected < MAX_PRESENTS) && (Random.value<presentChance))
 				{
 					infoImages[pressCharacter].Start(pos,"Graphics/Games/SkatePogo/PowerUps/Present");
 					presentsCollected++;

@@ -624,7 +624,7 @@ public class SingScreen : CompetitionScreen
     public override void NewGame(Character cha)
     {                      
         base.NewGame(cha);
-        progress = cha.levelProg[3];
+        progress = cha.levelProg[MINIGAMES_SING];
         progress.StartLastLevel();
         Analytics.LogEvent("Played Music Game");
 
@@ -894,9 +894,9 @@ public class SingScreen : CompetitionScreen
         if (buttons[but].present)
         {
             ++presentsCollected;
-            if (presentsCollected >= 5)
+            if (presentsCollected >= MAX_PRESENTS)
             {
-                presentsCollected = 5;
+                presentsCollected = MAX_PRESENTS;
                 chancePresent = 0;
             }
         }
@@ -1247,7 +1247,7 @@ public class SingScreen : CompetitionScreen
       }
       else
       {         
-        game.GoToGamesRoom(-2, true);
+        game.GoToGamesRoom(StateID.NONE, true);
       }              
       
       return false;

@@ -20,7 +20,7 @@ public class Wardrobe : HomeStorePopup {
     }
 
     public override bool PressedIdx( int idx ) {
-        if ( state != 2 ) {
+        if ( state != STATE_SHOWN ) {
             return false;
         }
 
@@ -111,7 +111,7 @@ public class Wardrobe : HomeStorePopup {
             grid.Add( surePat );
         }
 
-        this.mode = 2;
+        this.mode = MODE_SURE;
 
         root.DrawCallChanged();
         root.Realign();
@@ -150,7 +150,7 @@ public class Wardrobe : HomeStorePopup {
             grid.Add( button );
         }
 
-        this.mode = 1;
+        this.mode = MODE_STORE;
 
         root.DrawCallChanged();
         root.Realign();
@@ -163,8 +163,8 @@ public class Wardrobe : HomeStorePopup {
     public override void NegPressed() {
         if ( OverFull() && area != 2 && selectedLookup >= 0 ) {
             Accessory acc = Characters.The().accessories[ selectedLookup ];
-            if ( acc.status == 1 ) {
-                acc.status = 2;
+            if ( acc.status == Accessory.STATUS_ARRIVED ) {
+                acc.status = Accessory.STATUS_LOST;
             }
         }
     }
@@ -179,7 +179,7 @@ public class Wardrobe : HomeStorePopup {
 
             for ( int i = 0; i < amt; i++ ) {
                 Accessory acc = Characters.The().accessories[ i ];
-                if ( acc.status == 1 ) {
+                if ( acc.status == Accessory.STATUS_ARRIVED ) {
                     selectedLookup = i;
                 }
             }
@@ -194,11 +194,11 @@ public class Wardrobe : HomeStorePopup {
         int numItems = 0;
         for ( int i = 0; i < amt; i++ ) {
             Accessory acc = Characters.The().accessories[ i ];
-            if ( acc.status == 1 && area != 2 && !OverFull() ) {
-                acc.status = 0;
+            if ( acc.status == Accessory.STATUS_ARRIVED && area != 2 && !OverFull() ) {
+                acc.status = Accessory.STATUS_NORMAL;
             }
 
-            if ( acc.CharID < 0 && acc.regionId == area && acc.status != 2 ) {//in wardrobe
+            if ( acc.CharID < 0 && acc.regionId == area && acc.status != Accessory.STATUS_LOST ) {//in wardrobe
                 numItems++;
             }
         }
@@ -208,7 +208,7 @@ public class Wardrobe : HomeStorePopup {
         numItems = 0;
         for ( int i = 0; i < amt; i++ ) {
             Accessory acc = Characters.The().accessories[ i ];
-            if ( acc.CharID < 0 && acc.regionId == area && acc.status != 2 ) {
+            if ( acc.CharID < 0 && acc.regionId == area && acc.status != Accessory.STATUS_LOST ) {
 
                 Priralin.UIControl_Container button = root.FindControl<Priralin.UIControl_Container>( "itembutton_" + numItems, true );
                 if ( button == null ) {
@@ -234,7 +234,7 @@ public class Wardrobe : HomeStorePopup {
 
         buttonLookups[ lastOne ] = -1;
 
-        this.mode = 1;
+        this.mode = MODE_STORE;
 
         root.DrawCallChanged();
         root.Realign();

@@ -146,7 +146,7 @@ public class WinPopup : SlideOn
 	
 	
 	public void RemovePresents(){
-		for (int i = 0; i < 5; i++) {
+		for (int i = 0; i < CompetitionScreen.MAX_PRESENTS; i++) {
 			if (presents[i] != null)
 				presents[i].RemoveSprite();	
 			
@@ -476,7 +476,7 @@ public class WinPopup : SlideOn
 		if (levelBar!=null) 
 			levelBar.Update(elapsed);
 		
-		for (int i = 0; i < 5; i++) {
+		for (int i = 0; i < CompetitionScreen.MAX_PRESENTS; i++) {
 			if (presents[i] != null)
 				presents[i].UpdateSprite(elapsed);	
 		}
