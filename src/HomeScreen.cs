@@ -110,8 +110,8 @@ public class HomeScreen : FixedScreen
 				break;
 			case COMMAND_GAMES:
 			{
-				Character theCharacter2 = this.charControllers[this.selectedChar].theChar;
-				this.game.GoToGamesRoom(theCharacter2.charId, true);
+				Character theCharacter = this.charControllers[this.selectedChar].theChar;
+				this.game.GoToGamesRoom(theCharacter.charId, true);
 				break;
 			}
 			default:
@@ -128,8 +128,7 @@ public class HomeScreen : FixedScreen
 		base.RecreateUI();
 		this.fbReward = null;
 		this.eReward = null;
-		System.DateTime now = System.DateTime.Now;
-		if (now.DayOfYear != UnityEngine.PlayerPrefs.GetInt("FBLiked", -1) && this.fixedRoot != null)
+		if (System.DateTime.Now.DayOfYear != UnityEngine.PlayerPrefs.GetInt("FBLiked", -1) && this.fixedRoot != null)
 		{
 			this.fbReward = Priralin.UISystem.CreateControl<Priralin.UIControl>("rewardPop");
 			this.fbReward.MakeInfoUnique();
@@ -152,8 +151,7 @@ public class HomeScreen : FixedScreen
 			if (shownHelp < 1)
 			{
 				string newText = "You've got you're very first Monster!!\n\n\nNow you can Interact and Play\nwith them. All you need to do is\nselect your monster and press\nwherever you'd like them to go\nand they'll obey your command!";
-				HelpPop hP = new HelpPop(this, "       Congratualtions!", newText);
-				this.mainPop = hP;
+				this.mainPop = new HelpPop(this, "       Congratualtions!", newText);
 				UnityEngine.PlayerPrefs.SetInt("ShownHelpCongrats", 1);
 			}
 			this.checkedHelp = true;
@@ -166,12 +164,11 @@ public class HomeScreen : FixedScreen
 		{
 			if (cha.fed < 0.2f)
 			{
-				int shownHelp2 = UnityEngine.PlayerPrefs.GetInt("ShownHelpHunger", 0);
-				if (shownHelp2 < 1)
+				int shownHelp = UnityEngine.PlayerPrefs.GetInt("ShownHelpHunger", 0);
+				if (shownHelp < 1)
 				{
-					string newText2 = "Your monster is hungry!\n\nTo feed them click on the\nfridge and choose some food.\n\nKeep an eye on the bar on\nthe bottom right to see\nif they get hungry again later";
-					HelpPop hP2 = new HelpPop(this, "        Please Feed Me!", newText2);
-					this.mainPop = hP2;
+					string newText = "Your monster is hungry!\n\nTo feed them click on the\nfridge and choose some food.\n\nKeep an eye on the bar on\nthe bottom right to see\nif they get hungry again later";
+					this.mainPop = new HelpPop(this, "        Please Feed Me!", newText);
 					UnityEngine.PlayerPrefs.SetInt("ShownHelpHunger", 1);
 					this.helpTimer = 15f;
 				}
@@ -182,12 +179,11 @@ public class HomeScreen : FixedScreen
 		{
 			if (cha.fed > 0.3f && cha.fun < 0.2f)
 			{
-				int shownHelp3 = UnityEngine.PlayerPrefs.GetInt("ShownHelpBored", 0);
-				if (shownHelp3 < 1)
+				int shownHelp = UnityEngine.PlayerPrefs.GetInt("ShownHelpBored", 0);
+				if (shownHelp < 1)
 				{
-					string newText3 = "Your monster is bored!\n\nVisit the games room\nto find fun ways to keep\nyour monster entertained\n\nKeep an eye on the bar on\nthe bottom right to see\nif they get bored again later";
-					HelpPop hP3 = new HelpPop(this, "       Play With Me!", newText3);
-					this.mainPop = hP3;
+					string newText = "Your monster is bored!\n\nVisit the games room\nto find fun ways to keep\nyour monster entertained\n\nKeep an eye on the bar on\nthe bottom right to see\nif they get bored again later";
+					this.mainPop = new HelpPop(this, "       Play With Me!", newText);
 					UnityEngine.PlayerPrefs.SetInt("ShownHelpBored", 1);
 					this.helpTimer = 15f;
 				}
@@ -198,12 +194,10 @@ public class HomeScreen : FixedScreen
 		{
 			if (!UnityEngine.PlayerPrefs.HasKey("CharacterPopAdded"))
 			{
-				bool lastPlayed = UnityEngine.PlayerPrefs.HasKey("LastPlayedDay_" + cha.charId);
-				if (lastPlayed)
+				if (UnityEngine.PlayerPrefs.HasKey("LastPlayedDay_" + cha.charId))
 				{
-					string newText4 = "Press your monsters name in the\nbottom right of the screen\nto find out more about\nhow they are doing";
-					HelpPop hP4 = new HelpPop(this, "  Find Out About Me!", newText4);
-					this.mainPop = hP4;
+					string newText = "Press your monsters name in the\nbottom right of the screen\nto find out more about\nhow they are doing";
+					this.mainPop = new HelpPop(this, "  Find Out About Me!", newText);
 					this.helpTimer = 15f;
 				}
 			}
@@ -213,12 +207,11 @@ public class HomeScreen : FixedScreen
 		{
 			if (cha.energy < 0.1f)
 			{
-				int shownHelp4 = UnityEngine.PlayerPrefs.GetInt("ShownHelpTired", 0);
-				if (shownHelp4 < 1)
+				int shownHelp = UnityEngine.PlayerPrefs.GetInt("ShownHelpTired", 0);
+				if (shownHelp < 1)
 				{
-					string newText5 = "Your monster is tired from playing!\n\nYou can either leave them\nfor a few hours to rest\nor get them a drink from the\nfridge to refresh them now.\nKeep an eye on the bar on\nthe bottom right to see\nhow tired your monsters are.";
-					HelpPop hP5 = new HelpPop(this, "     Phew .. I'm Tired!", newText5);
-					this.mainPop = hP5;
+					string newText = "Your monster is tired from playing!\n\nYou can either leave them\nfor a few hours to rest\nor get them a drink from the\nfridge to refresh them now.\nKeep an eye on the bar on\nthe bottom right to see\nhow tired your monsters are.";
+					this.mainPop = new HelpPop(this, "     Phew .. I'm Tired!", newText);
 					UnityEngine.PlayerPrefs.SetInt("ShownHelpTired", 1);
 					this.helpTimer = 15f;
 				}
@@ -245,10 +238,10 @@ public class HomeScreen : FixedScreen
 			this.Cleanup();
 			UnityEngine.Resources.UnloadUnusedAssets();
 			System.GC.Collect();
-			Character theChar2 = Characters.The().ownedHead;
-			if (theChar2 != null)
+			Character theChar = Characters.The().ownedHead;
+			if (theChar != null)
 			{
-				this.game.StartClimbGame(theChar2);
+				this.game.StartClimbGame(theChar);
 			}
 			return false;
 		}
@@ -257,10 +250,10 @@ public class HomeScreen : FixedScreen
 			this.Cleanup();
 			UnityEngine.Resources.UnloadUnusedAssets();
 			System.GC.Collect();
-			Character theChar3 = Characters.The().ownedHead;
-			if (theChar3 != null)
+			Character theChar = Characters.The().ownedHead;
+			if (theChar != null)
 			{
-				this.game.StartSimonGame(theChar3);
+				this.game.StartSimonGame(theChar);
 			}
 			return false;
 		}
@@ -269,10 +262,10 @@ public class HomeScreen : FixedScreen
 			this.Cleanup();
 			UnityEngine.Resources.UnloadUnusedAssets();
 			System.GC.Collect();
-			Character theChar4 = Characters.The().ownedHead;
-			if (theChar4 != null)
+			Character theChar = Characters.The().ownedHead;
+			if (theChar != null)
 			{
-				this.game.StartMusicGame(theChar4);
+				this.game.StartMusicGame(theChar);
 			}
 			return false;
 		}
@@ -289,8 +282,7 @@ public class HomeScreen : FixedScreen
 			}
 			else
 			{
-				Character cha = this.charControllers[this.selectedChar].theChar;
-				this.CheckHelp(cha);
+				this.CheckHelp(this.charControllers[this.selectedChar].theChar);
 			}
 		}
 		return base.Update(elapsed);
