@@ -3,7 +3,7 @@ using Priralin;
 
 public class AccessoryStore : HomeStorePopup
 {
-	public AccessoryStore( Character ch, FixedScreen sc, int are = 0 ) : base( ch, sc, are )
+	public AccessoryStore( Character ch, FixedScreen sc, int area = 0 ) : base( ch, sc, area )
 	{
 		areaNames = new string[ numTabs ];
 		

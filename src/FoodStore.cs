@@ -3,7 +3,7 @@ using Priralin;
 
 public class FoodStore : HomeStorePopup
 {
-	public FoodStore(Character ch, GameScreen sc, int are=0) : base(ch,sc,are)
+	public FoodStore(Character ch, GameScreen sc, int area=0) : base(ch,sc,area)
 	{
 		areaNames = new string[numTabs];
 		areaNames[0] = "Food";

@@ -15,9 +15,9 @@ public class HomeCharacterPopup : SlideOn
 	public Priralin.UIControl_Button renameButton;
 	public CharacterControl_Home theCharCtrl;
 	float newStarSize = 0.07f;
-	public HomeCharacterPopup(CharacterControl_Home ch, FixedScreen sc, string are = "Info")
+	public HomeCharacterPopup(CharacterControl_Home ch, FixedScreen sc, string area = "Info")
 	{
-		this.area = are;
+		this.area = area;
 		this.screen = sc;
 		this.theCharCtrl = ch;
 		this.rootName = ("homeCharacterPop_" + this.area);
@@ -74,8 +74,7 @@ public class HomeCharacterPopup : SlideOn
 		{
 			Priralin.UIControl_DrawCall dc = this.root.FindControl<Priralin.UIControl_DrawCall>("hat_texture", true);
 			dc.MakeInfoUnique();
-			string newSprite = ch.accessories[Accessory.REGION_HAT].GetPath();
-			dc.info.customTexture = newSprite;
+			dc.info.customTexture = ch.accessories[Accessory.REGION_HAT].GetPath();
 			dc.info.color = ch.accessories[Accessory.REGION_HAT].color;
 			Priralin.UIControl_Sprite spriteCTRL = this.root.FindControl<Priralin.UIControl_Sprite>("hat_sprite", true);
 			spriteCTRL.MakeInfoUnique();
@@ -85,8 +84,7 @@ public class HomeCharacterPopup : SlideOn
 		{
 			Priralin.UIControl_DrawCall dc = this.root.FindControl<Priralin.UIControl_DrawCall>("glasses_texture", true);
 			dc.MakeInfoUnique();
-			string newSprite = ch.accessories[Accessory.REGION_GLASSES].GetPath();
-			dc.info.customTexture = newSprite;
+			dc.info.customTexture = ch.accessories[Accessory.REGION_GLASSES].GetPath();
 			Priralin.UIControl_Sprite spriteCTRL = this.root.FindControl<Priralin.UIControl_Sprite>("glasses_sprite", true);
 			spriteCTRL.MakeInfoUnique();
 			spriteCTRL.info.color = ch.accessories[Accessory.REGION_GLASSES].color;
@@ -190,8 +188,7 @@ public class HomeCharacterPopup : SlideOn
 		Character ch = this.theCharCtrl.theChar;
 		this.homeText[0].text = ch.name;
 		this.homeText[1].text = ch.options.name;
-		string desc = ch.type.options.description;
-		this.homeText[2].text = desc;
+		this.homeText[2].text = ch.type.options.description;
 		float wellbeing = ch.GetWellBeing();
 		string wBtext = string.Empty + ch.name + " is feeling ";
 		if (wellbeing > 0.9f)
@@ -259,19 +256,16 @@ public class HomeCharacterPopup : SlideOn
 			}
 		}
 		this.homeText[3].text = wBtext;
-		string path = string.Empty;
 		Priralin.UIControl_DrawCall dC = this.root.FindControl<Priralin.UIControl_DrawCall>("item_texture", true);
 		dC.MakeInfoUnique();
-		path = "Graphics/Characters/" + ch.options.iconPath + "/Character_Icon";
-		dC.info.customTexture = path;
+		dC.info.customTexture = "Graphics/Characters/" + ch.options.iconPath + "/Character_Icon";
 		Priralin.UIControl_Label label = this.root.FindControl<Priralin.UIControl_Label>("levelText", true);
 		label.text = string.Empty + ch.level;
 		Priralin.UIControl_Sprite spriteCTRL = this.root.FindControl<Priralin.UIControl_Sprite>("currencySprite", true);
 		spriteCTRL.MakeInfoUnique();
 		spriteCTRL.info.spriteId = "Icon_Heart";
 		Priralin.UIControl_Label costLabel = this.root.FindControl<Priralin.UIControl_Label>("itemcost", true);
-		float w = ch.GetWellBeing();
-		costLabel.text = string.Empty + (int)(w * 100f) + "%";
+		costLabel.text = string.Empty + (int)(ch.GetWellBeing() * 100f) + "%";
 		Priralin.UIControl_Label costTitle = this.root.FindControl<Priralin.UIControl_Label>("costTitle", true);
 		costTitle.text = "Wellbeing";
 		this.renameButton = this.root.FindControl<Priralin.UIControl_Button>("renameButton", true);
@@ -336,10 +330,10 @@ public class HomeCharacterPopup : SlideOn
 		base.FinishedSlideOut();
 		this.screen.RemoveCharPopup();
 	}
-	public void ChangeArea(string newA)
+	public void ChangeArea(string newArea)
 	{
 		this.RemoveControls();
-		this.area = newA;
+		this.area = newArea;
 		this.rootName = ("homeCharacterPop_" + this.area);
 		this.AddControls();
 		if (this.area == "Highscores")

@@ -36,10 +36,10 @@ public class HomeStorePopup : SlideOn
 	
 	public string[] areaNames;
 	
-    public HomeStorePopup(Character ch, GameScreen sc, int are = 0)
+    public HomeStorePopup(Character ch, GameScreen sc, int area = 0)
 		: base()
 	{		
-		this.area = are; // 0 is pets, 1 is accessories
+		this.area = area; // 0 is pets, 1 is accessories
 		this.screen = sc;
 		this.theChar = ch;
 		
@@ -348,11 +348,11 @@ public class HomeStorePopup : SlideOn
 		screen.RemoveCharPopup();
 	}
 	
-	public void ChangeArea(int newA)
+	public void ChangeArea(int newArea)
 	{		
 		this.RemoveControls();
 		
-		this.area = newA;
+		this.area = newArea;
 		rootName = "homeStorePop_Tab" + this.area;
 		this.AddControls();
 	}

@@ -6,8 +6,8 @@ using Priralin;
 // A popup that allows you to buy stuff
 public class MoneyStore : HomeStorePopup
 {
-    public MoneyStore(GameScreen sc, int are = 0)
-        : base(null, sc, are)
+    public MoneyStore(GameScreen sc, int area = 0)
+        : base(null, sc, area)
     {
         this.areaNames = new string[this.numTabs];
     

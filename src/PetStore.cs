@@ -4,8 +4,8 @@ using Priralin;
 // A popup that allows you to buy monsters
 public class PetStore : HomeStorePopup
 {
-	public PetStore(GameScreen sc, int are = 0)
-		: base(null, sc, are)
+	public PetStore(GameScreen sc, int area = 0)
+		: base(null, sc, area)
 	{	
 		this.areaNames = new string[this.numTabs];
 		

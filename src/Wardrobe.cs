@@ -1,7 +1,7 @@
 using UnityEngine;
 
 public class Wardrobe : HomeStorePopup {
-    public Wardrobe( Character ch, GameScreen sc, int are = 0 ) : base( ch, sc, are ) {
+    public Wardrobe( Character ch, GameScreen sc, int area = 0 ) : base( ch, sc, area ) {
         areaNames = new string[ numTabs ];
         areaNames [ 0 ] = "Hats";
         areaNames [ 1 ] = "Glasses";
