@@ -198,7 +198,7 @@ public class SingScreen : CompetitionScreen
     barBackgroundControl = (UIControl_TextureRegion)UIControlFactory.Instance().CreateControl("Image_LifeBar");
         UISystem.AddControl(barBackgroundControl);
         
-        int textSize = (int)(26 + ((Screen.width - 480) / 544.0f) * (BUTTON_SIZE));
+        int textSize = (int)(26 + ((Screen.width - 480) / 544.0f) * 30);
 
     barFillControl = (UIControl_TextureRegion)UIControlFactory.Instance().CreateControl("Image_BarFill");
         UISystem.AddControl(barFillControl);
@@ -255,7 +255,7 @@ public class SingScreen : CompetitionScreen
         {
             Rect barDims = barBackgroundControl.GetDimensions();
             float buffer = 0.9f;
-            barDims = new Rect(barDims.x + barDims.width * LIFE_GAIN_PER_HIT, barDims.y + barDims.height * 0.08f, barDims.width * buffer, barDims.height * 0.85f);
+            barDims = new Rect(barDims.x + barDims.width * 0.05f, barDims.y + barDims.height * 0.08f, barDims.width * buffer, barDims.height * 0.85f);
             barDims.width = barDims.width * scoreLevel;        
             barFillControl.SetDimensions(barDims);
             
@@ -302,8 +302,7 @@ public class SingScreen : CompetitionScreen
         
         if (null != barBackgroundControl)
         {
-            float min = game.GetFretboardStartX();
-            barBackgroundControl.ScaleUnifomlyToPixels((int)min, UIControl.Axis.X);
+            barBackgroundControl.ScaleUnifomlyToPixels((int)game.GetFretboardStartX(), UIControl.Axis.X);
             
             if (barBackgroundControl.Height() > Screen.height * 0.15f)
             {
@@ -391,24 +390,23 @@ public class SingScreen : CompetitionScreen
 
     public Color GetLightingResult(Color baseCol, float level0, float level1)
     {
-        UnityEngine.Color returnCol = UnityEngine.Color.white;
-        return returnCol;
+        return UnityEngine.Color.white;
     }
 
     public Color GetLightColor(int idx, float max)
     {
-        float foo = lightChangeTimer[idx] / lightChangeTotalTime[idx];
+        float remaining = lightChangeTimer[idx] / lightChangeTotalTime[idx];
 
-        if (foo < 0)
+        if (remaining < 0)
         {
-            foo = 0;
+            remaining = 0;
         }
 
         float ratio = max / 255f;
 
-        float r = ratio * (foo * lightCol[idx].r + (1f - foo) * nextLightCol[idx].r);
-        float g = ratio * (foo * lightCol[idx].g + (1f - foo) * nextLightCol[idx].g);
-        float b = ratio * (foo * lightCol[idx].b + (1f - foo) * nextLightCol[idx].b);
+        float r = ratio * (remaining * lightCol[idx].r + (1f - remaining) * nextLightCol[idx].r);
+        float g = ratio * (remaining * lightCol[idx].g + (1f - remaining) * nextLightCol[idx].g);
+        float b = ratio * (remaining * lightCol[idx].b + (1f - remaining) * nextLightCol[idx].b);
 
         return new Color(r, g, b, 1.0f);
     }
@@ -468,18 +466,18 @@ public class SingScreen : CompetitionScreen
                             s = textReader.ReadLine();
                             s = textReader.ReadLine();
 
-                            int butIdx = System.Convert.ToInt32(s);
+                            int buttonFlags = System.Convert.ToInt32(s);
                             bool[] requiredButtons = new bool[4];
-                            requiredButtons[3] = (butIdx & 1) != 0;
-                            requiredButtons[2] = (butIdx/10 & 1) != 0;
-                            requiredButtons[1] = (butIdx/100 & 1) != 0;
-                            requiredButtons[0] = (butIdx/1000 & 1) != 0;
-                            int isPresent = (butIdx & 1);
+                            requiredButtons[3] = (buttonFlags & 1) != 0;
+                            requiredButtons[2] = (buttonFlags/10 & 1) != 0;
+                            requiredButtons[1] = (buttonFlags/100 & 1) != 0;
+                            requiredButtons[0] = (buttonFlags/1000 & 1) != 0;
+                            int isPresent = (buttonFlags & 1);
                         
                             buttons[theI] = new MovingButton(requiredButtons, theI);
                             buttons[theI].Time = butTime + offset + aimOffset;
                         
-                            int butIdx2 = 0;
+                            int noteIdx = 0;
                             s = textReader.ReadLine();
                             for (int j2 = 0; j2 < 4; j2++)
                             {
@@ -487,7 +485,7 @@ public class SingScreen : CompetitionScreen
                                 {
                                     s = textReader.ReadLine();
                                     int thisNote = System.Convert.ToInt32(s);
-                                    buttons[theI].Notes[butIdx2++] = thisNote;
+                                    buttons[theI].Notes[noteIdx++] = thisNote;
                                     if (thisNote < 100)
                                     {
                                         totalNotes++;
@@ -504,8 +502,7 @@ public class SingScreen : CompetitionScreen
                 if (totalNotes > 0)
                 {
                     float avPit = totalOtherPitches / totalNotes;
-                    int chutneyPitch = (int)(-12.0f * (avPit));
-                    songNoteAdjust = chutneyPitch;
+                    songNoteAdjust = (int)(-12.0f * (avPit));
                 }
                 else
                 {
@@ -544,20 +541,20 @@ public class SingScreen : CompetitionScreen
                 float butTime = (float)System.Convert.ToDouble(s);
                 s = textReader.ReadLine();
                 s = textReader.ReadLine();
-                int butIdx = System.Convert.ToInt32(s);
+                int buttonFlags = System.Convert.ToInt32(s);
                 bool[] requiredButtons = new bool[4];
-                requiredButtons[3] = (butIdx & 1) != 0;
-                requiredButtons[2] = (butIdx/10 & 1) != 0;
-                requiredButtons[1] = (butIdx/100 & 1) != 0;
-                requiredButtons[0] = (butIdx/1000 & 1) != 0;
+                requiredButtons[3] = (buttonFlags & 1) != 0;
+                requiredButtons[2] = (buttonFlags/10 & 1) != 0;
+                requiredButtons[1] = (buttonFlags/100 & 1) != 0;
+                requiredButtons[0] = (buttonFlags/1000 & 1) != 0;
                 
-                int isPresent = (butIdx & 1);
+                int isPresent = (buttonFlags & 1);
                 
 
                 buttons[i] = new MovingButton(requiredButtons,i);
                 
                 buttons[i].Time = butTime + offset;
-                int butIdx2 = 0;
+                int noteIdx = 0;
                 s = textReader.ReadLine();
                 for (int j = 0; j < 4; j++)
                 {
@@ -565,7 +562,7 @@ public class SingScreen : CompetitionScreen
                     {
                         s = textReader.ReadLine();
                         int thisNote = System.Convert.ToInt32(s);
-                        buttons[i].Notes[butIdx2++] = thisNote;
+                        buttons[i].Notes[noteIdx++] = thisNote;
                         if (thisNote < 100)
                         {
                             totalNotes++;
@@ -578,8 +575,7 @@ public class SingScreen : CompetitionScreen
             if (totalNotes > 0)
             {
                 float avPit = totalOtherPitches / totalNotes;
-                int chutneyPitch = (int)(-12.0f * avPit);
-                songNoteAdjust = chutneyPitch;
+                songNoteAdjust = (int)(-12.0f * avPit);
             }
             else
             {
@@ -597,8 +593,7 @@ public class SingScreen : CompetitionScreen
     
     public float GetTarget()
     {
-        float time = progress.NextFloat(80,90) / 1.0f;
-        return time;
+        return progress.NextFloat(80,90);
     }
 
     public override void ContinuePressed()
@@ -688,9 +683,7 @@ public class SingScreen : CompetitionScreen
         }
 
 
-		float offset = 0f;
-
-        offset = (float)config.offset;
+        float offset = (float)config.offset;
         currentCompressor = 1.2f;
         compressorPerSec = 0.0025f;
         minCompressor = 0.65f;
@@ -903,13 +896,13 @@ public class SingScreen : CompetitionScreen
 		
 		nextRequirements[type] = false;
 		
-		bool clear = false;
+		bool pending = false;
 		for (int i = 0; i < 4; i++)
 		{
-			clear |= nextRequirements[i];
+			pending |= nextRequirements[i];
 		}
 		
-		if (!clear)
+		if (!pending)
 		{
 			NextButton();
 		}
@@ -1102,10 +1095,6 @@ public class SingScreen : CompetitionScreen
         {
             currentUseCompressor = maxCompressor;
         }
-        else
-        {
-            currentUseCompressor = currentUseCompressor;
-        }
 
         if (currentUseCompressor < minCompressor)
         {
@@ -1294,7 +1283,7 @@ public class SingScreen : CompetitionScreen
             if (ourAnalytic > lastAnalytic)
             {
                 lastAnalytic = ourAnalytic;
-                string analyticString = "â€‹SurvivedSeconds_" + BUTTON_SIZE * ourAnalytic;
+                string analyticString = "â€‹SurvivedSeconds_" + 30 * ourAnalytic;
                 Analytics.LogEvent(analyticString);
             }
 
@@ -1353,7 +1342,7 @@ public class SingScreen : CompetitionScreen
                         howmuchBelow = 0f;
                     }
                     
-                    crowdTimer = AVERAGE_SMALL_TIME + howmuchBelow * CANT_MISS_TIME;
+                    crowdTimer = AVERAGE_SMALL_TIME + howmuchBelow * 0.8f;
                 }
 
                 if (crowdFrame > 1)
