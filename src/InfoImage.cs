@@ -7,8 +7,8 @@ public class InfoImage : UISpriteHelper {
         width = "10%sh";
         height = "10%sh";
     }
-    public void Start(UnityEngine.Vector2 pos, string pth) {
-        path = pth;
+    public void Start(UnityEngine.Vector2 pos, string imagePath) {
+        path = imagePath;
         position = pos;
         timer = 0f;
         color = "255,255,255,255";

@@ -6,7 +6,7 @@ public class MovingButton
 	private int numNotes;
 	private int uniqueID; //for telling what note it is in the song.
 	bool[] requires = new bool[4];
-	UIControl_TextureRegion[] buttonContols = new UIControl_TextureRegion[4];
+	UIControl_TextureRegion[] buttonControls = new UIControl_TextureRegion[4];
 	int[] notes;
 	bool inRange;
 	public const int ButtonType_ButtonA = 0;
@@ -19,14 +19,14 @@ public class MovingButton
 	public bool NeedsRemove = false;
 	
 	//constructor for one button
-	public MovingButton( int tpe, int note , int idx)
+	public MovingButton( int type, int note , int idx)
 	{
 		//clear button control list
 		for (int i = 0; i < 4; i++) {
 			requires[i] = false;
-			buttonContols[i] = null;
+			buttonControls[i] = null;
 		}
-		requires[tpe] = true;
+		requires[type] = true;
 		numNotes = 1;
 		notes = new int[numNotes];
 		notes[0]  = note;
@@ -41,7 +41,7 @@ public class MovingButton
 	{
 		//clear button control list
 		for (int i = 0; i < 4; i++) {
-			buttonContols[i] = null;
+			buttonControls[i] = null;
 		}
 		uniqueID = id;
 		requires = req;
@@ -103,7 +103,7 @@ public class MovingButton
 	public void  AddControls ()
 	{
 		for (int i = 0; i < 4; i++) {
-			if (requires[i] == true && buttonContols[i] == null)
+			if (requires[i] == true && buttonControls[i] == null)
 			{
 				string name = "Button_" + (i+1);
 				present = false;
@@ -113,11 +113,11 @@ public class MovingButton
 					present = true;
 				}
 				
-				buttonContols[i] = (UIControl_TextureRegion)UIControlFactory.Instance().CreateControl( name);				
+				buttonControls[i] = (UIControl_TextureRegion)UIControlFactory.Instance().CreateControl( name);				
 				name = name + uniqueID;
 				
-				buttonContols[i].SetName(name);
-				UISystem.AddControl(buttonContols[i]);
+				buttonControls[i].SetName(name);
+				UISystem.AddControl(buttonControls[i]);
 			}
 			NeedsRemove = false;
 		}
@@ -126,10 +126,10 @@ public class MovingButton
 	public void  RemoveControls ()
 	{
 		for (int i = 0; i < 4; i++) {
-			if (buttonContols[i] != null)
+			if (buttonControls[i] != null)
 			{
-				UISystem.RemoveControl(buttonContols[i]);
-				buttonContols[i]=null;
+				UISystem.RemoveControl(buttonControls[i]);
+				buttonControls[i]=null;
 			}
 		}
 		inRange = false;
@@ -138,10 +138,10 @@ public class MovingButton
 	public void  UpdateControl ( int idx, Vector2 pos, float size, float alpha)
 	{
 		Rect dims = new Rect(pos.x - size/2,pos.y - size/2, size, size);
-		if (buttonContols[idx] != null)
+		if (buttonControls[idx] != null)
 		{
-			buttonContols[idx].SetDimensions(dims);
-			buttonContols[idx].SetColour(new Color(1,1,1,alpha));
+			buttonControls[idx].SetDimensions(dims);
+			buttonControls[idx].SetColour(new Color(1,1,1,alpha));
 		}
 	}
 }

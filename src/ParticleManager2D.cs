@@ -11,29 +11,29 @@ public class ParticleManager2D {
 		numLayers = layers;
 	}
 	
-	public void RemoveParticle(Particle2D but)
+	public void RemoveParticle(Particle2D particle)
 	{
-		int layer = but.Layer;
+		int layer = particle.Layer;
 		
 		if (layer < 0) return;
 		
-		but.Layer = -1;
+		particle.Layer = -1;
 		
 		//special case special case
-		if (particleList[layer] == but)
+		if (particleList[layer] == particle)
 		{
-			particleList[layer] = but.Next;
-			but.Next = null;	
+			particleList[layer] = particle.Next;
+			particle.Next = null;	
 		}
 		else
 		{
 			for (Particle2D check = particleList[layer] ; check.Next != null; check = check.Next)
 			{
-				if (check.Next == but)
+				if (check.Next == particle)
 				{
 					//delete
-					check.Next = but.Next;
-					but.Next = null;
+					check.Next = particle.Next;
+					particle.Next = null;
 					break;
 				}
 			}
@@ -58,22 +58,22 @@ public class ParticleManager2D {
 		}
 	}
 	
-	public void AddParticle(Particle2D but, int layer)
+	public void AddParticle(Particle2D particle, int layer)
 	{
 		//if empty just
 		if (particleList[layer] == null)
 		{
-			particleList[layer] = but;	
+			particleList[layer] = particle;	
 		}
 		else
 		{
 			Particle2D check = particleList[layer];
 			for ( ; check.Next != null; check = check.Next){}
 			
-			check.Next  = but;
+			check.Next  = particle;
 		}
 		
-		but.Layer = layer;
+		particle.Layer = layer;
 		
 	}
 	
