@@ -42,15 +42,15 @@ public class AccessoryStore : HomeStorePopup
 			
 			SoundManager.The().PlaySFX( 3, 1.0f, true );
 			
-			int sublea = 2;
-			if ( info.type == "Hats" ) sublea = 0;
-			else if ( info.type == "Glasses" ) sublea = 1;
+			int region = 2;
+			if ( info.type == "Hats" ) region = 0;
+			else if ( info.type == "Glasses" ) region = 1;
 			
-			if ( sublea < 2 )
+			if ( region < 2 )
 			{
-				Characters.The().PurchaseAccessory( info.name, info.areas, sublea, info.id, 
+				Characters.The().PurchaseAccessory( info.name, info.areas, region, info.id, 
 												   info.level, info.tints[ info.tintChoice ], theChar );
-				Analytics.LogEvent( "Accessory_Purchased_" + sublea + "_" + info.id, null, false );
+				Analytics.LogEvent( "Accessory_Purchased_" + region + "_" + info.id, null, false );
 			}
 			else
 			{
@@ -70,7 +70,7 @@ public class AccessoryStore : HomeStorePopup
 		return true;
 	}
 	
-	public static string GameNamefromIdx( int idx )
+	public static string GameNameFromIdx( int idx )
 	{
 		string name = "";
 		
@@ -118,71 +118,71 @@ public class AccessoryStore : HomeStorePopup
 			
 			bool[] games = Accessory.GetUpgradeGames( info.areas );
 			
-			int num = 0;
+			int numGames = 0;
 			
 			if ( games[0] )
 			{
 				text += "+" + info.level + " Strength ";
-				num++;
+				numGames++;
 			}
 			
 			if ( games[1] )
 			{
 				text += "+" + info.level + " Intelligence ";
-				num++;
+				numGames++;
 			}
 			
 			if ( games[2] )
 			{
 				text += "+" + info.level + " Agility ";
-				num++;
+				numGames++;
 			}
 			
 			if ( games[3] )
 			{
-				num++;
+				numGames++;
 				text += "+" + info.level + " Confidence ";
 			}
 			
-			if ( num == 4 )
+			if ( numGames == 4 )
 			{
 				help = "Will help with all games!";
 			}
-			else if ( num == 3 )
+			else if ( numGames == 3 )
 			{
 				int on=0;
 				
 				while ( !games[on] ) on++;
 				
-				help = "Will help with " + GameNamefromIdx( on );
+				help = "Will help with " + GameNameFromIdx( on );
 				on++;
 				
 				while ( !games[on] ) on++;
-				help += ", " + GameNamefromIdx( on );
+				help += ", " + GameNameFromIdx( on );
 				on++;
 				
 				while ( !games[on] ) on++;
-				help += " and " + GameNamefromIdx( on ) + " games!";
+				help += " and " + GameNameFromIdx( on ) + " games!";
 			}
-			else if ( num == 2 )
+			else if ( numGames == 2 )
 			{
 				int on = 0;
 				
 				while ( !games[on] ) on++;
 				
-				help = "Will help with " + GameNamefromIdx( on );
+				help = "Will help with " + GameNameFromIdx( on );
 				on++;
 				
 				while ( !games[on] ) on++;
-				help += " and " + GameNamefromIdx( on ) + " games!";
+				help += " and " + GameNameFromIdx( on ) + " games!";
 			}
-			else if ( num == 1 )
+			else if ( numGames == 1 )
 			{
 				int on=0;
 				
 				while ( !games[on] ) on++;
 				
-				help = "Will help with the " + GameNamefromIdx( on ) + " game!";
+				help = "Will help with the " + GameNameFromIdx( on ) + " game!";
 			}
 			
 			suretext2.text = text;

@@ -9,7 +9,7 @@ public class GamesRoomScreen : FixedScreen
 	public const int COMMAND_MEMORY = 2;
 	public const int COMMAND_SKATE = 3;
 	public const int COMMAND_SING = 4;
-	public const int COMMAND_HIGHSCORES = 5;
+	public const int COMMAND_MORE_GAMES = 5;
 	public const int NUM_COMMANDS = 6;
 
 	public GamesRoomScreen() : base(NUM_COMMANDS)
@@ -24,7 +24,7 @@ public class GamesRoomScreen : FixedScreen
 		
 		switch( destination )
 		{
-		case COMMAND_HIGHSCORES:
+		case COMMAND_MORE_GAMES:
 			Analytics.LogEvent("More Apps Shown", null, false);
 			Adverts.ShowMoreApps();
 			pressTimer = 0.1f;

@@ -60,16 +60,16 @@ public class MenuOption
     public UIControl_TextureRegion[] CreateStarsFront(float starSize, int character) {
         UIControl_TextureRegion[] stars = new UIControl_TextureRegion[5];
         float bestTimeSing = PlayerPrefs.GetFloat("BestCharTime_" + characterIndex, 0);
-        float bestTimeJump = PlayerPrefs.GetFloat("BestCharDist_" + characterIndex, 0);
-        float bestTimeSimon = PlayerPrefs.GetFloat("BestCharSimon_" + characterIndex, 0);
-        float bestTimeJumpAbove = PlayerPrefs.GetFloat("BestCharHeight_" + characterIndex, 0);
+        float bestJumpDist = PlayerPrefs.GetFloat("BestCharDist_" + characterIndex, 0);
+        float bestSimon = PlayerPrefs.GetFloat("BestCharSimon_" + characterIndex, 0);
+        float bestJumpHeight = PlayerPrefs.GetFloat("BestCharHeight_" + characterIndex, 0);
 
         int charLevel = PlayerPrefs.GetInt("CharacterLevel_" + characterIndex, 1);
 
         int starCountSingTime = game.CalcStarCountTime(bestTimeSing, character);
-        int starCountJumpDist = game.CalcStarCountDist(bestTimeJump, character);
-        int starCountJumpHeight = game.CalcStarCountHeight(bestTimeJumpAbove, character);
-        int starCountSimon = game.CalcStarCountSimon(bestTimeSimon, character);
+        int starCountJumpDist = game.CalcStarCountDist(bestJumpDist, character);
+        int starCountJumpHeight = game.CalcStarCountHeight(bestJumpHeight, character);
+        int starCountSimon = game.CalcStarCountSimon(bestSimon, character);
 
         if (starCountSingTime > 2)
         {

@@ -65,12 +65,12 @@ public class Wardrobe : HomeStorePopup {
             int currentSize = capacity;
             int newSize = currentSize + RemoteConfig.data.wardrobeSpaceGain;
             int cost = GetUpCost();
-            Priralin.UIControl_Container surePat = CreateSurePanel( "base_sure_pop", icon, -cost, "255,255,255,255", 0, newSize );
-            Priralin.UIControl_Label question = surePat.FindControl<Priralin.UIControl_Label>( "sureQuestion", true );
+            Priralin.UIControl_Container surePanel = CreateSurePanel( "base_sure_pop", icon, -cost, "255,255,255,255", 0, newSize );
+            Priralin.UIControl_Label question = surePanel.FindControl<Priralin.UIControl_Label>( "sureQuestion", true );
             if ( selectedAffordable ) {
                 question.text = "Upgrade now?";
             }
-            grid.Add( surePat );
+            grid.Add( surePanel );
         } else {
             Accessory acc = null;
             if ( selectedLookup < 0 ) {
@@ -86,16 +86,16 @@ public class Wardrobe : HomeStorePopup {
             string icon = "Graphics/Pet Accessories/" + areaNames[ acc.regionId ] + "/" + areaNames[ acc.regionId ] + "_" + acc.accId;
             string color = acc.color;
 
-            Priralin.UIControl_Container surePat = CreateSurePanel( "base_sure_pop", icon, 0, color, 0, acc.level );
-            Priralin.UIControl_Label suretext1 = surePat.FindControl<Priralin.UIControl_Label>( "suretext1", true );
-            Priralin.UIControl_Label question = surePat.FindControl<Priralin.UIControl_Label>( "sureQuestion", true );
+            Priralin.UIControl_Container surePanel = CreateSurePanel( "base_sure_pop", icon, 0, color, 0, acc.level );
+            Priralin.UIControl_Label suretext1 = surePanel.FindControl<Priralin.UIControl_Label>( "suretext1", true );
+            Priralin.UIControl_Label question = surePanel.FindControl<Priralin.UIControl_Label>( "sureQuestion", true );
             if ( OverFull() ) {
                 suretext1.text = "Not Enough Room!";
-                Priralin.UIControl_Label suretext3 = surePat.FindControl<Priralin.UIControl_Label>( "suretext3", true );
+                Priralin.UIControl_Label suretext3 = surePanel.FindControl<Priralin.UIControl_Label>( "suretext3", true );
                 suretext3.text = "This item was sent to\nwardrobe but will not fit!";
                 question.text = "Upgrade Wardrobe or lose item?";
-                Priralin.UIControl_Button posBtn = surePat.FindControl<Priralin.UIControl_Button>( "buttonPos", true );
-                Priralin.UIControl_Button negBtn = surePat.FindControl<Priralin.UIControl_Button>( "buttonNeg", true );
+                Priralin.UIControl_Button posBtn = surePanel.FindControl<Priralin.UIControl_Button>( "buttonPos", true );
+                Priralin.UIControl_Button negBtn = surePanel.FindControl<Priralin.UIControl_Button>( "buttonNeg", true );
                 posBtn.SetTextInChildLabels( "Upgrade" );
                 negBtn.SetTextInChildLabels( "Lose" );
             } else {
@@ -106,9 +106,9 @@ public class Wardrobe : HomeStorePopup {
                 }
             }
 
-            SetupSureText( surePat );
+            SetupSureText( surePanel );
 
-            grid.Add( surePat );
+            grid.Add( surePanel );
         }
 
         this.mode = MODE_SURE;
@@ -281,48 +281,48 @@ public class Wardrobe : HomeStorePopup {
 
             string buffs = "";
             string help = "";
-            bool[] hGames = Accessory.GetUpgradeGames( acc.gearAreas );
-            int pNum = 0;
-            if ( hGames[ 0 ] ) {
+            bool[] games = Accessory.GetUpgradeGames( acc.gearAreas );
+            int numGames = 0;
+            if ( games[ 0 ] ) {
                 buffs += "+" + acc.level + " Strength ";
-                pNum++;
+                numGames++;
             }
-            if ( hGames[ 1 ] ) {
+            if ( games[ 1 ] ) {
                 buffs += "+" + acc.level + " Intelligence ";
-                pNum++;
+                numGames++;
             }
-            if ( hGames[ 2 ] ) {
+            if ( games[ 2 ] ) {
                 buffs += "+" + acc.level + " Agility ";
-                pNum++;
+                numGames++;
             }
-            if ( hGames[ 3 ] ) {
-                pNum++;
+            if ( games[ 3 ] ) {
+                numGames++;
                 buffs += "+" + acc.level + " Confidence ";
             }
 
-            if ( pNum == 4 ) {
+            if ( numGames == 4 ) {
                 help = "Will help with all games!";
-            } else if ( pNum == 3 ) {
+            } else if ( numGames == 3 ) {
                 int idx = 0;
-                for ( ; !hGames[ idx ]; idx++ ) { }
-                help = "Will help with " + AccessoryStore.GameNamefromIdx( idx );
+                for ( ; !games[ idx ]; idx++ ) { }
+                help = "Will help with " + AccessoryStore.GameNameFromIdx( idx );
                 idx++;
-                for ( ; !hGames[ idx ]; idx++ ) { }
-                help += ", " + AccessoryStore.GameNamefromIdx( idx );
+                for ( ; !games[ idx ]; idx++ ) { }
+                help += ", " + AccessoryStore.GameNameFromIdx( idx );
                 idx++;
-                for ( ; !hGames[ idx ]; idx++ ) { }
-                help += " and " + AccessoryStore.GameNamefromIdx( idx ) + " games!";
-            } else if ( pNum == 2 ) {
+                for ( ; !games[ idx ]; idx++ ) { }
+                help += " and " + AccessoryStore.GameNameFromIdx( idx ) + " games!";
+            } else if ( numGames == 2 ) {
                 int idx = 0;
-                for ( ; !hGames[ idx ]; idx++ ) { }
-                help = "Will help with " + AccessoryStore.GameNamefromIdx( idx );
+                for ( ; !games[ idx ]; idx++ ) { }
+                help = "Will help with " + AccessoryStore.GameNameFromIdx( idx );
                 idx++;
-                for ( ; !hGames[ idx ]; idx++ ) { }
-                help += " and " + AccessoryStore.GameNamefromIdx( idx ) + " games!";
-            } else if ( pNum == 1 ) {
+                for ( ; !games[ idx ]; idx++ ) { }
+                help += " and " + AccessoryStore.GameNameFromIdx( idx ) + " games!";
+            } else if ( numGames == 1 ) {
                 int idx = 0;
-                for ( ; !hGames[ idx ]; idx++ ) { }
-                help = "Will help with the " + AccessoryStore.GameNamefromIdx( idx ) + " game!";
+                for ( ; !games[ idx ]; idx++ ) { }
+                help = "Will help with the " + AccessoryStore.GameNameFromIdx( idx ) + " game!";
             }
 
             suretext2.text = buffs;

@@ -68,11 +68,11 @@ public class WinPopup : SlideOn
 	{		
 		float barWidth = game.ScreenHOverWid();
 		
-		float rightSide = barWidth*0.55f;
+		float rowWidth = barWidth*0.55f;
 		
-		float leftSide = 0.5f - 0.5f*rightSide;
+		float leftSide = 0.5f - 0.5f*rowWidth;
 		
-		float itemOffset = rightSide/(callback.presentsCollected+1);
+		float itemOffset = rowWidth/(callback.presentsCollected+1);
 		
 		
 		for (int i = 0; i < callback.presentsCollected; i++) {
@@ -322,9 +322,9 @@ public class WinPopup : SlideOn
 					game.Marbles += count;				
 					
 					//amount gained
-					Priralin.UIControl_Label text = winTextDraw.FindControl<Priralin.UIControl_Label>("marbles",true);
+					Priralin.UIControl_Label marblesLabel = winTextDraw.FindControl<Priralin.UIControl_Label>("marbles",true);
 
-					if (text != null) text.text = "" + count;					
+					if (marblesLabel != null) marblesLabel.text = "" + count;					
 					callback.theChar.level += 1;
 					callback.theChar.xp = 0;
 					
