@@ -77,11 +77,11 @@ public class ImagePlacement
 			Vector2 pos = 0.5f * (p1 + p2);
 			
 			scale[a] = (p2 - p1).magnitude;
-			Vector2 p3 = (p2 - p1).normalized;
+			Vector2 dir = (p2 - p1).normalized;
 			
-			float rot = Mathf.Acos( Mathf.Clamp( Vector2.Dot( new Vector2( 1.0f, 0.0f ), p3 ), -1.0f, 1.0f ) );
+			float rot = Mathf.Acos( Mathf.Clamp( Vector2.Dot( new Vector2( 1.0f, 0.0f ), dir ), -1.0f, 1.0f ) );
 			
-			if ( p3.y > 0 )
+			if ( dir.y > 0 )
 				rot = -rot;
 			
 			posRot[a] = new Vector3( pos.x, 1.0f - pos.y, rot );

@@ -83,7 +83,6 @@ public class ThoughtBubble
 		timer += elapsed;
 		
 		float alpha = 0.0f;
-		float zero = 1.0f;
 		
 		if ( timer < 1.8f )
 		{
@@ -100,7 +99,6 @@ public class ThoughtBubble
 		else if ( timer < 6.1f )
 		{
 			alpha = (6.1f - timer) / (6.1f - 5.7f);
-			zero = alpha;
 		}
 		else if ( timer < 7.0f )
 		{

@@ -416,23 +416,23 @@ public class game : MonoBehaviour
 		return 150.0f;
 	}
 
-	public static int CalcStarCountTime(float best, int character)
+	public static int CalcStarCountTime(float best, int typeIdx)
 	{
 		// Music: a star for every 30 seconds lasted (0..3)
 		return Mathf.Clamp((int)(best / 30.0f), 0, 3);
 	}
 
-	public static int CalcStarCountDist(float best, int character)
+	public static int CalcStarCountDist(float best, int typeIdx)
 	{
-		return Mathf.Clamp((int)(3.0f * best / DistPerStar(character)), 0, 3);
+		return Mathf.Clamp((int)(3.0f * best / DistPerStar(typeIdx)), 0, 3);
 	}
 
-	public static int CalcStarCountHeight(float best, int character)
+	public static int CalcStarCountHeight(float best, int typeIdx)
 	{
-		return Mathf.Clamp((int)(3.0f * best / (HeightPerStar(character) * ClimbScreen.SCORE_MULT)), 0, 3);
+		return Mathf.Clamp((int)(3.0f * best / (HeightPerStar(typeIdx) * ClimbScreen.SCORE_MULT)), 0, 3);
 	}
 
-	public static int CalcStarCountSimon(float best, int character)
+	public static int CalcStarCountSimon(float best, int typeIdx)
 	{
 		// Memory: a star for every 4 monsters in the run
 		return Mathf.Clamp((int)(best / 4.0f), 0, 3);
