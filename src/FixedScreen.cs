@@ -340,8 +340,7 @@ public class FixedScreen : GameScreen
 					else
 					{
 						string mess = "In the world of Mini Monster Pets\nyou'll be able to buy, train and\naccesorize your monster to get\nyou on your way to become the\nbest trainer around!";
-						HelpPop pop = new HelpPop(this, " Welcome To\nMini Monster Pets", mess);
-						mainPop = pop;
+						mainPop = new HelpPop(this, " Welcome To\nMini Monster Pets", mess);
 						PlayerPrefs.SetInt("ShownHelpWelcome", 1);
 					}
 				}

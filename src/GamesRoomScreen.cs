@@ -81,29 +81,25 @@ public class GamesRoomScreen : FixedScreen
 			
 		case COMMAND_POGO:
 		{
-			Character ch = charControllers[selectedChar].theChar;
-			game.StartClimbGame(ch);
+			game.StartClimbGame(charControllers[selectedChar].theChar);
 			break;
 		}
 			
 		case COMMAND_MEMORY:
 		{
-			Character ch = charControllers[selectedChar].theChar;
-			game.StartSimonGame(ch);
+			game.StartSimonGame(charControllers[selectedChar].theChar);
 			break;
 		}
 			
 		case COMMAND_SKATE:
 		{
-			Character ch = charControllers[selectedChar].theChar;
-			game.StartJumpGame(ch);
+			game.StartJumpGame(charControllers[selectedChar].theChar);
 			break;
 		}
 			
 		case COMMAND_SING:
 		{
-			Character ch = charControllers[selectedChar].theChar;
-			game.StartMusicGame(ch);
+			game.StartMusicGame(charControllers[selectedChar].theChar);
 			break;
 		}
 			

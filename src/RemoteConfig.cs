@@ -40,8 +40,7 @@ public static class RemoteConfig
 			Debug.LogError ("Invalid stored json file");
 			return null;
 		}
-		ConfigData configData = TryParse (configText);
-		return configData;
+		return TryParse (configText);
 	}
 
 	static private ConfigData TryParse (string json)

@@ -288,8 +288,7 @@ public void Dead()
 	{
 		return;
 	}
-	ContinuePopup pop = new ContinuePopup(this, "Continue?");
-	infoPop = pop;
+	infoPop = new ContinuePopup(this, "Continue?");
 }
 
 public void Won()
@@ -298,9 +297,7 @@ public void Won()
 	{
 		return;
 	}
-	WinPopup pop = new WinPopup(this);
-
-	infoPop = pop;
+	infoPop = new WinPopup(this);
 	
 	if (progress.LevelCompleted()) {
 		Analytics.LogEvent("Memory_Complete_Level"+progress.LevelComplete);
