@@ -263,14 +263,14 @@ public class ClimbScreen : CompetitionScreen
 		float offYset1 = offY * layer2;
 		while (offYset1 > 0.5f) offYset1--;
 		
-		backgrounds[0].position = new Vector2(( (tileWid-scale)/ (float)2) - (tileWid * (offset0-0.5f)), ((tileHei-viewWid)/(float)2) + (tileHei * (offYset0-0.5f)));
-		backgrounds[1].position = new Vector2( ( (tileWid-scale)/ (float)2) - (tileWid *(offset0+0.5f)) , ((tileHei-viewWid)/ (float)2) + (tileHei * (offYset0-0.5f)));
-		backgrounds[2].position = new Vector2( ( (tileWid-scale)/ (float)2) - (tileWid *(offset0-0.5f)) , ((tileHei-viewWid)/ (float)2) + (tileHei * (offYset0+0.5f)));
-		backgrounds[3].position = new Vector2( ( (tileWid-scale)/ (float)2) - (tileWid *(offset0+0.5f)) , ((tileHei-viewWid)/ (float)2) + (tileHei *(offYset0+0.5f)));
-		backgrounds[4].position = new Vector2( ( (tileWid-scale)/ (float)2) - (tileWid *(offset1-0.5f)) , ((tileHei-viewWid)/ (float)2) + (tileHei *(offYset1-0.5f)));
-		backgrounds[5].position = new Vector2( ( (tileWid-scale)/ (float)2) - (tileWid *(offset1+0.5f)) , ((tileHei-viewWid)/ (float)2) + (tileHei *(offYset1-0.5f)));
-		backgrounds[6].position = new Vector2( ( (tileWid-scale)/ (float)2) - (tileWid *(offset1-0.5f)) , ((tileHei-viewWid)/ (float)2) + (tileHei *(offYset1+0.5f)));
-		backgrounds[7].position = new Vector2( ( (tileWid-scale)/ (float)2) - (tileWid *(offset1+0.5f)) , ((tileHei-viewWid)/ (float)2) + (tileHei *(offYset1+0.5f)));
+		backgrounds[0].position = new Vector2(( (tileWid-scale)/ 2) - (tileWid * (offset0-0.5f)), ((tileHei-viewWid)/2) + (tileHei * (offYset0-0.5f)));
+		backgrounds[1].position = new Vector2( ( (tileWid-scale)/ 2) - (tileWid *(offset0+0.5f)) , ((tileHei-viewWid)/ 2) + (tileHei * (offYset0-0.5f)));
+		backgrounds[2].position = new Vector2( ( (tileWid-scale)/ 2) - (tileWid *(offset0-0.5f)) , ((tileHei-viewWid)/ 2) + (tileHei * (offYset0+0.5f)));
+		backgrounds[3].position = new Vector2( ( (tileWid-scale)/ 2) - (tileWid *(offset0+0.5f)) , ((tileHei-viewWid)/ 2) + (tileHei *(offYset0+0.5f)));
+		backgrounds[4].position = new Vector2( ( (tileWid-scale)/ 2) - (tileWid *(offset1-0.5f)) , ((tileHei-viewWid)/ 2) + (tileHei *(offYset1-0.5f)));
+		backgrounds[5].position = new Vector2( ( (tileWid-scale)/ 2) - (tileWid *(offset1+0.5f)) , ((tileHei-viewWid)/ 2) + (tileHei *(offYset1-0.5f)));
+		backgrounds[6].position = new Vector2( ( (tileWid-scale)/ 2) - (tileWid *(offset1-0.5f)) , ((tileHei-viewWid)/ 2) + (tileHei *(offYset1+0.5f)));
+		backgrounds[7].position = new Vector2( ( (tileWid-scale)/ 2) - (tileWid *(offset1+0.5f)) , ((tileHei-viewWid)/ 2) + (tileHei *(offYset1+0.5f)));
 		
 		float starPos = finishPos;
 		starPos -=  PosYOffset();
@@ -424,10 +424,10 @@ public class ClimbScreen : CompetitionScreen
 		}
 		else
 		{
-			presentChance = (float)0.02f * (float)RemoteConfig.data.presentModPogo;
+			presentChance = 0.02f * (float)RemoteConfig.data.presentModPogo;
 		}
 		
-		if (presentsCollected >= 5)
+		if (presentsCollected >= MAX_PRESENTS)
 		{
 			presentChance = 0.0f;
 		}
@@ -504,7 +504,7 @@ public class ClimbScreen : CompetitionScreen
 		cameraY = 0.0f;
 		charIdx = cha.charId;
 		typeIdx = cha.type.typeId;
-		progress = cha.levelProg[0];
+		progress = cha.levelProg[MINIGAMES_POGO];
 
 		progress.StartLastLevel();
 		finishPos = FindFinish();
@@ -635,8 +635,7 @@ public class ClimbScreen : CompetitionScreen
 			return;
 		}
 				
-		ContinuePopup pop = new ContinuePopup(this, "Continue?");
-		infoPop = pop;
+		infoPop = new ContinuePopup(this, "Continue?");
 	}
 	
 	public void Won()
@@ -645,8 +644,7 @@ public class ClimbScreen : CompetitionScreen
 		{
 			return;
 		}
-		WinPopup pop = new WinPopup(this);
-		infoPop = pop;
+		infoPop = new WinPopup(this);
 		if ( progress.LevelCompleted() )
 		{
 			Analytics.LogEvent("Pogo_Complete_Level"+progress.LevelComplete);
@@ -882,7 +880,7 @@ public class ClimbScreen : CompetitionScreen
 							AddCollectableText(currentUpgrades[type].typeIdx);
 							if (type == UPGRADE_TYPE_PRESENT)
 							{
-								if (presentsCollected < 5)
+								if (presentsCollected < MAX_PRESENTS)
 								{
 									presentsCollected++;
 								}
@@ -902,7 +900,7 @@ public class ClimbScreen : CompetitionScreen
 				}
 				else
 				{
-					if (collectables[i].finshedMoving || collectables[i].TimeRemove())
+					if (collectables[i].finishedMoving || collectables[i].TimeRemove())
 					{
 						if (collectables[i].typeIdx < COLLECTABLE_TYPE_XP_MAX)
 						{
@@ -1020,7 +1018,7 @@ public class ClimbScreen : CompetitionScreen
 		}
 		else
 		{
-			game.GoToGamesRoom(-2, true);
+			game.GoToGamesRoom(StateID.NONE, true);
 		}
 		return false;
 	}

@@ -15,11 +15,11 @@ public class Collectable
 	
 	public UISpriteHelper currentControl = new UISpriteHelper();
 
-	public GameScreen calbackScreen;
+	public GameScreen callbackScreen;
 	public int typeIdx;
 	private UnityEngine.Color curTint = UnityEngine.Color.white;
 	public int moveType = -1;
-	public bool finshedMoving;
+	public bool finishedMoving;
 	public float speed;
 	public float accel = 0.0006f;
 	public float maxSpeed = 0.03f;
@@ -28,7 +28,7 @@ public class Collectable
 	public Collectable(int idx , GameScreen call)
 	{
 		typeIdx = idx;
-		calbackScreen = call;
+		callbackScreen = call;
 	}
 
 	public bool TimeRemove()
@@ -54,7 +54,7 @@ public class Collectable
 		}
 		
 		currentControl.RemoveSprite();
-		string collectFile = "Graphics/Games/SkatePogo/PowerUps/" + JumpScreen.GetColectableNameFromIdx(typeIdx);
+		string collectFile = "Graphics/Games/SkatePogo/PowerUps/" + JumpScreen.GetCollectableNameFromIdx(typeIdx);
 	
 		currentControl.AddSpriteCustom(collectFile, -25.0f);
 		float wid = width * 100.0f;
@@ -136,7 +136,7 @@ public class Collectable
 			float moveDist = speed * Screen.width;
 			if (dist < moveDist)
 			{
-				finshedMoving = true;
+				finishedMoving = true;
 				moveDist = dist;
 			}
 			moveDir.Normalize();

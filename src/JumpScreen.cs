@@ -94,7 +94,7 @@ public class JumpScreen : CompetitionScreen {
 		return off;
 	}
 	
-	public static string GetColectableNameFromIdx(int idx) {
+	public static string GetCollectableNameFromIdx(int idx) {
 		string name = string.Empty;
 		
 		switch(idx) {
@@ -454,7 +454,7 @@ public class JumpScreen : CompetitionScreen {
 			presentChance = 0.04f * (float)RemoteConfig.data.presentModSkate;
 		}
 		
-		if (presentsCollected >= 5) {
+		if (presentsCollected >= MAX_PRESENTS) {
 			presentChance = 0;
 		}
 		
@@ -537,7 +537,7 @@ public class JumpScreen : CompetitionScreen {
 		this.typeIdx = cha.type.typeId;
 		
 		//use last level
-		progress = cha.levelProg[2];		
+		progress = cha.levelProg[MINIGAMES_SKATE];		
 		progress.StartLastLevel();
 		
 		layerRands[0] = progress.NextFloat(0.5f, 1);
@@ -588,11 +588,11 @@ public class JumpScreen : CompetitionScreen {
 	
 	public int ExtraJumps() {
 		int xj = 0;
-		if (currentUpgrades[2] != null || CheckSpring()) {
+		if (currentUpgrades[UPGRADE_TYPE_TRIPPLE] != null || CheckSpring()) {
 			xj++;
 		}
 		
-		if (currentUpgrades[0] != null ) {
+		if (currentUpgrades[UPGRADE_TYPE_SPECIAL] != null ) {
 			if (IsFluffy() || IsLion()) {
 				xj += 2;
 			}
@@ -603,10 +603,10 @@ public class JumpScreen : CompetitionScreen {
 	
 	public bool CheckSpring() {
 		bool sp = false;
-		if (currentUpgrades[0] != null && IsRabbit()) {
+		if (currentUpgrades[UPGRADE_TYPE_SPECIAL] != null && IsRabbit()) {
 			sp = true;
 		}
-		else if (currentUpgrades[5] != null) {
+		else if (currentUpgrades[UPGRADE_TYPE_SPRING] != null) {
 			sp = true;
 		}
 		return sp;
@@ -614,15 +614,15 @@ public class JumpScreen : CompetitionScreen {
 	
 	public float CheckMagnetRange() {
 		float mag = 0;
-		if (currentUpgrades[0] != null ) {
+		if (currentUpgrades[UPGRADE_TYPE_SPECIAL] != null ) {
 			if (IsHorse() || IsLion()) {
 				mag += 1.0f;
 			}
-			else if (currentUpgrades[3] != null) {
+			else if (currentUpgrades[UPGRADE_TYPE_MAGNET] != null) {
 				mag += 0.5f;
 			}
 		}
-		else if (currentUpgrades[3] != null) {
+		else if (currentUpgrades[UPGRADE_TYPE_MAGNET] != null) {
 			mag += 0.5f;
 		}
 		return mag;
@@ -630,12 +630,12 @@ public class JumpScreen : CompetitionScreen {
 	
 	public int GetXPMult() {
 		int m = 1;
-		if (currentUpgrades[0] != null ) {
+		if (currentUpgrades[UPGRADE_TYPE_SPECIAL] != null ) {
 			if (IsDog() || IsLion()) {
 				m *= 3;
 			}
 		}		
-		if (currentUpgrades[4] != null ) {
+		if (currentUpgrades[UPGRADE_TYPE_MULT] != null ) {
 			m *= 2;
 		}
 
@@ -648,16 +648,16 @@ public class JumpScreen : CompetitionScreen {
 			theGuy.StartJump();			
 			return true;
 		}
-		else if (currentUpgrades[1] != null) {			
+		else if (currentUpgrades[UPGRADE_TYPE_HEART] != null) {			
 			theGuy.position.y = 0.000001f;
 			theGuy.StartJump();
 			
-			currentUpgrades[1].RemoveControl();
-			currentUpgrades[1] = null;
+			currentUpgrades[UPGRADE_TYPE_HEART].RemoveControl();
+			currentUpgrades[UPGRADE_TYPE_HEART] = null;
 			
 			return true;
 		}
-		else if (currentUpgrades[0] != null) {
+		else if (currentUpgrades[UPGRADE_TYPE_SPECIAL] != null) {
 			if (IsCat() || IsLion()) {
 				theGuy.position.y = 0.000001f;
 				theGuy.StartJump();
@@ -673,24 +673,24 @@ public class JumpScreen : CompetitionScreen {
 		theGuy.position.y = 0.8f;
 		theGuy.StartJump();
 		
-		if (currentUpgrades[1] == null) {			
-			currentUpgrades[1] = new Collectable(COLLECTABLE_TYPE_HEART, this);
+		if (currentUpgrades[UPGRADE_TYPE_HEART] == null) {			
+			currentUpgrades[UPGRADE_TYPE_HEART] = new Collectable(COLLECTABLE_TYPE_HEART, this);
 			
-			currentUpgrades[1].StartMoving(1);
+			currentUpgrades[UPGRADE_TYPE_HEART].StartMoving(UPGRADE_TYPE_HEART);
 			
-			currentUpgrades[1].position = new Vector2(0, 0);
-			currentUpgrades[1].width = COLLECT_WIDTH;						
-			currentUpgrades[1].depthPerc = 1;
+			currentUpgrades[UPGRADE_TYPE_HEART].position = new Vector2(0, 0);
+			currentUpgrades[UPGRADE_TYPE_HEART].width = COLLECT_WIDTH;						
+			currentUpgrades[UPGRADE_TYPE_HEART].depthPerc = 1;
 		}
 		
-		if (currentUpgrades[2] == null) {			
-			currentUpgrades[2] = new Collectable(COLLECTABLE_TYPE_TRIPPLE, this);
+		if (currentUpgrades[UPGRADE_TYPE_TRIPPLE] == null) {			
+			currentUpgrades[UPGRADE_TYPE_TRIPPLE] = new Collectable(COLLECTABLE_TYPE_TRIPPLE, this);
 			
-			currentUpgrades[2].StartMoving(2);
-			currentUpgrades[2].position = new Vector2(0, 0);
-			currentUpgrades[2].width = COLLECT_WIDTH;						
-			currentUpgrades[2].depthPerc = 1;
-			currentUpgrades[2].time = 0.5f * GetCollectableTime(currentUpgrades[2].typeIdx);
+			currentUpgrades[UPGRADE_TYPE_TRIPPLE].StartMoving(UPGRADE_TYPE_TRIPPLE);
+			currentUpgrades[UPGRADE_TYPE_TRIPPLE].position = new Vector2(0, 0);
+			currentUpgrades[UPGRADE_TYPE_TRIPPLE].width = COLLECT_WIDTH;						
+			currentUpgrades[UPGRADE_TYPE_TRIPPLE].depthPerc = 1;
+			currentUpgrades[UPGRADE_TYPE_TRIPPLE].time = 0.5f * GetCollectableTime(currentUpgrades[UPGRADE_TYPE_TRIPPLE].typeIdx);
 		}
 		
 		game.PlaySameBackground(game.JUMP_MUSIC_VOLUME);
@@ -705,9 +705,7 @@ public class JumpScreen : CompetitionScreen {
 			return;
 		}
 		
-		ContinuePopup cont = new ContinuePopup(this, "Continue?");
-		
-		infoPop = cont;
+		infoPop = new ContinuePopup(this, "Continue?");
 	}
 
 	public void Won() {		
@@ -715,9 +713,7 @@ public class JumpScreen : CompetitionScreen {
 			return;
 		}
 		
-		WinPopup win = new WinPopup(this);
-		
-		infoPop = win;
+		infoPop = new WinPopup(this);
 
 		if(progress.LevelCompleted() == true) {
 			Analytics.LogEvent("Skate_Complete_Level"+progress.LevelComplete, null, false);
@@ -903,9 +899,9 @@ public class JumpScreen : CompetitionScreen {
 							
 							AddCollectableText(currentUpgrades[typeIdx].typeIdx);
 
-							if(typeIdx == 6)//Present Idx 
+							if(typeIdx == UPGRADE_TYPE_PRESENT)//Present Idx 
 							{
-								if(presentsCollected < 5) { 
+								if(presentsCollected < MAX_PRESENTS) { 
 									presentsCollected++;
 								}
 							}
@@ -921,7 +917,7 @@ public class JumpScreen : CompetitionScreen {
 						collectables[i].position += 0.7f * elapsed * movement;
 					}
 				}
-				else if (collectables[i].finshedMoving || collectables[i].TimeRemove()) {
+				else if (collectables[i].finishedMoving || collectables[i].TimeRemove()) {
 					if (collectables[i].typeIdx < COLLECTABLE_TYPE_XP_MAX) {
 						xp += GetXPMult();
 					}

@@ -754,9 +754,7 @@ public class SingScreen : CompetitionScreen
       {
         return;
       }
-      ContinuePopup cont = new ContinuePopup(this,"Continue?");
-
-        infoPop = cont;
+        infoPop = new ContinuePopup(this,"Continue?");
     }
 
     public void Won()
@@ -766,8 +764,7 @@ public class SingScreen : CompetitionScreen
         return;
       }
 
-        WinPopup wonpop = new WinPopup(this);
-        infoPop = wonpop;
+        infoPop = new WinPopup(this);
 
         if(progress.LevelCompleted()) Analytics.LogEvent("Music_Complete_Level" + progress.LevelComplete);
 
