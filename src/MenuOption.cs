@@ -118,7 +118,7 @@ public class MenuOption
         for (int i = 0; i < 5; ++i)
         {
             UISystem.AddControl(stars[i]);
-            stars[i].ScaleUnifomlyToPixels((int) (starSize), UIControl.Axis.X);
+            stars[i].ScaleUniformlyToPixels((int) (starSize), UIControl.Axis.X);
             float xPos = starSize * i;
             float yPos = 0.0f;
             stars[i].SetPos(xPos, yPos);

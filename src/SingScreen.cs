@@ -189,7 +189,7 @@ public class SingScreen : CompetitionScreen
 
         UIControl backControl = UIControlFactory.Instance().CreateControl("Christmas_Background");
 		UISystem.AddControl(backControl);
-        backControl.ScaleUnifomlyToPixels(Screen.height, UIControl.Axis.Y);
+        backControl.ScaleUniformlyToPixels(Screen.height, UIControl.Axis.Y);
         Vector2 backPos = backControl.GetPos();
 		backControl.SetPos(backPos.x, -Screen.height / 5);
         
@@ -302,11 +302,11 @@ public class SingScreen : CompetitionScreen
         
         if (null != barBackgroundControl)
         {
-            barBackgroundControl.ScaleUnifomlyToPixels((int)game.GetFretboardStartX(), UIControl.Axis.X);
+            barBackgroundControl.ScaleUniformlyToPixels((int)game.GetFretboardStartX(), UIControl.Axis.X);
             
             if (barBackgroundControl.Height() > Screen.height * 0.15f)
             {
-                barBackgroundControl.ScaleUnifomlyToPixels((int)(Screen.height * 0.15f), UIControl.Axis.Y);
+                barBackgroundControl.ScaleUniformlyToPixels((int)(Screen.height * 0.15f), UIControl.Axis.Y);
             }
             barBackgroundControl.SetPos((game.GetFretboardStartX() - barBackgroundControl.Width()) / 2, Screen.height - barBackgroundControl.Height() - Screen.height*0.03f);
         }

@@ -127,7 +127,7 @@ public class UITests
 		Assert.Equal(25f, label.rect.width);
 		label.SetDimensions(new Rect(1, 2, 3, 4));
 		Assert.Equal(new Rect(101, 102, 3, 4), label.rect);
-		label.ScaleUnifomlyToPixels(6, UIControl.Axis.X);
+		label.ScaleUniformlyToPixels(6, UIControl.Axis.X);
 		Assert.Equal(8f, label.Height());
 		Screen.SetResolution(1024, 768, false);
 	}

@@ -178,7 +178,7 @@ namespace Priralin
 			Realign();
 		}
 
-		public void ScaleUnifomlyToPixels(int pixels, Axis axis)
+		public void ScaleUniformlyToPixels(int pixels, Axis axis)
 		{
 			Rect r = GetDimensions();
 			float scale = axis == Axis.X ? pixels / r.width : pixels / r.height;
