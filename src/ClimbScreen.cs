@@ -77,7 +77,7 @@ public class ClimbScreen : CompetitionScreen
 	private Priralin.UIControl_Label textControl;
 	private Priralin.UIControl_Label xpControl;
 	private Priralin.UIControl_Label upgradeText;
-	public float upGradeTextTimer = -1.0f;
+	public float upgradeTextTimer = -1.0f;
 
 
 	public bool special = true;
@@ -122,7 +122,6 @@ public class ClimbScreen : CompetitionScreen
 		textControl = game.The.ui.FindControl<Priralin.UIControl_Label>("textControl", true);
 		xpControl = game.The.ui.FindControl<Priralin.UIControl_Label>("xpControl", true);
 		upgradeText = game.The.ui.FindControl<Priralin.UIControl_Label>("upgradeText", true);
-		int yPos = (int)(26 + (((float)UnityEngine.Screen.width - 480.0f) / (1024.0f - 480.0f)) * (56.0f - 26.0f));
 
 		fixedBackground.RemoveSprite();
 		fixedBackground.AddSpriteCustom("Graphics/Games/SkatePogo/Pogo_Levels/Level_" + game.jumpGraphics + "/Background_0", 50.0f);
@@ -139,7 +138,7 @@ public class ClimbScreen : CompetitionScreen
 			backgrounds[i].height = "100%sh";
 		}
 		
-		for(int i=0; i<2; i++)
+		for(int i=0; i<NUM_LAYERS; i++)
 		{
 			backgrounds[i*4+0].AddSpriteCustom("Graphics/Games/SkatePogo/Pogo_Levels/Level_" + game.jumpGraphics + "/Background_" + (i+1), 45.0f - (5.0f*i));
 			backgrounds[i*4+1].AddSpriteCustom("Graphics/Games/SkatePogo/Pogo_Levels/Level_" + game.jumpGraphics + "/Background_" + (i+1), 45.0f - (5.0f*i));
@@ -160,7 +159,7 @@ public class ClimbScreen : CompetitionScreen
 			return;
 		}
 		string text = "";
-		int height =(int)( (3.0f * finishPos) - goScore );
+		int height =(int)( (SCORE_MULT * finishPos) - goScore );
 		
 		text = text + height + "m";
 		textControl.text = text;
@@ -325,8 +324,7 @@ public class ClimbScreen : CompetitionScreen
 		}
 		else
 		{
-			string graphic1 = "Graphics/Games/SkatePogo/Pogo_Levels/Level_" + game.jumpGraphics + "/Platform";
-			platforms[nextPlatform] = new Platform(graphic1);
+			platforms[nextPlatform] = new Platform("Graphics/Games/SkatePogo/Pogo_Levels/Level_" + game.jumpGraphics + "/Platform");
 		}
 			
 		platforms[nextPlatform].position = pos;
@@ -415,7 +413,7 @@ public class ClimbScreen : CompetitionScreen
 	
 	public void UpdateChances()
 	{
-		float curPos = 3.0f * PosYOffset();
+		float curPos = SCORE_MULT * PosYOffset();
 		collectChance = 0.15f;
 		upgradeChance = 0.08f;
 		if (game.QUICKPOGO)
@@ -448,7 +446,7 @@ public class ClimbScreen : CompetitionScreen
 		{
 			platformChance = 0.8f;
 		}
-		else if (diff < levelHeight)
+		else if (diff < 0.35f)
 		{
 			platformChance = 0.7f;
 		}
@@ -470,7 +468,7 @@ public class ClimbScreen : CompetitionScreen
 			return (2.0f);
 		}
 		
-		return (finish / 3.0f);
+		return (finish / SCORE_MULT);
 	}
 	
 	public override void ContinuePressed()
@@ -524,7 +522,7 @@ public class ClimbScreen : CompetitionScreen
 		theGuy.position = new Vector2(0.5f, 0.4f);
 		theGuy.Going = true;
 		theGuy.Initialise();
-		cha.AddCreateAccessory(2, 1, 0, "255,255,255,255");
+		cha.AddCreateAccessory(Accessory.REGION_RIDE, 1, 0, "255,255,255,255");
 		
 		AddStartControls();
 		UpdateChances();
@@ -824,10 +822,10 @@ public class ClimbScreen : CompetitionScreen
 	
 	public void UpdateUpgradeText(float dt)
 	{
-		if (upGradeTextTimer > 0.0f)
+		if (upgradeTextTimer > 0.0f)
 		{
-			upGradeTextTimer -= dt;
-			if (upGradeTextTimer <= 0.0f)
+			upgradeTextTimer -= dt;
+			if (upgradeTextTimer <= 0.0f)
 			{
 				upgradeText.text = "";
 			}
@@ -838,7 +836,7 @@ public class ClimbScreen : CompetitionScreen
 	{
 		string text = GetCollectableString(typeIdx);
 		upgradeText.text = text;
-		upGradeTextTimer = 2.0f;
+		upgradeTextTimer = 2.0f;
 	}
 
 	public void CheckHitCollectables(float elapsed)
@@ -943,7 +941,7 @@ public class ClimbScreen : CompetitionScreen
 			}
 			cameraY = Mathf.SmoothStep(cameraY, targetCameraY, 0.2f);
 			
-			float curPos = 3.0f * PosYOffset();
+			float curPos = SCORE_MULT * PosYOffset();
 			if (curPos > goScore)
 			{
 				goScore = curPos;

@@ -112,8 +112,6 @@ public class Collectable
 			}
 			AddControl();
 			
-			float wid = width * Screen.width;
-			UnityEngine.Rect rect = new UnityEngine.Rect(px * Screen.width, (1.0f-py) * Screen.height, wid, wid * depthPerc);
 			if (curTint != tint)
 			{
 				currentControl.color = game.GetColorString(tint);
@@ -124,7 +122,6 @@ public class Collectable
 		else
 		{
 			AddControl();
-			float wid = width * Screen.width;
 			
 			UnityEngine.Vector2 moveDir = aimPos - position;
 			float dist = moveDir.magnitude;
@@ -142,13 +139,12 @@ public class Collectable
 			moveDir.Normalize();
 			position += moveDist * moveDir;
 			
-			UnityEngine.Rect rect = new UnityEngine.Rect(position.x, position.y, wid, wid * depthPerc);
 			if (curTint != tint)
 			{
 				currentControl.color = game.GetColorString(tint);
 				curTint = tint;
 			}
-			currentControl.position = new Vector2(position.x / (float)Screen.width, position.y / (float)Screen.height);
+			currentControl.position = new Vector2(position.x / Screen.width, position.y / Screen.height);
 		}
 		currentControl.UpdateSprite(elapsed);
 	}

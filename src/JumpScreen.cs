@@ -58,7 +58,7 @@ public class JumpScreen : CompetitionScreen {
 	public float collectChance = 0.3f;
 	public float upgradeChance = 0.05f;
 	
-	public float upGradeTextTimer = -1.0f;
+	public float upgradeTextTimer = -1.0f;
 	public const int NUM_RANDS = 4;	
 	
 	private UIControl_Label textControl;
@@ -154,7 +154,7 @@ public class JumpScreen : CompetitionScreen {
 		starline.width = ""+12.5f+"%sh";
 		starline.height = "100%sh";
 		
-		for(int i=0; i<4; i++) {
+		for(int i=0; i<NUM_LAYERS*2; i++) {
 			if (backgrounds[i] == null) {
 				backgrounds[i] = new UISpriteHelper();
 			}
@@ -327,8 +327,7 @@ public class JumpScreen : CompetitionScreen {
 			platforms[nextPlatform].RemoveControl();
 		}
 		else {
-			string s = "Graphics/Games/SkatePogo/Skate_Levels/Level_"+game.jumpGraphics+"/Platform";
-			platforms[nextPlatform] = new Platform(s);
+			platforms[nextPlatform] = new Platform("Graphics/Games/SkatePogo/Skate_Levels/Level_"+game.jumpGraphics+"/Platform");
 		}
 		
 		platforms[nextPlatform].position = pos;
@@ -440,7 +439,7 @@ public class JumpScreen : CompetitionScreen {
 	}
 	
 	public void UpdateChances() {
-		float posOff = 4.0f*PosOffset();
+		float posOff = SCORE_MULT*PosOffset();
 		
 		holeSkip = 0;
 		holeSize = 0;
@@ -462,7 +461,7 @@ public class JumpScreen : CompetitionScreen {
 		
 		float minDist = 1;
 		
-		if (diff < levelHeight) {
+		if (diff < 0.25f) {
 			minDist = 4;	
 		}
 		
@@ -521,7 +520,7 @@ public class JumpScreen : CompetitionScreen {
 					
 		dist *= GetSpeed();
 		
-		return dist/4.0f;
+		return dist/SCORE_MULT;
 	}	
 	
 	public override void NewGame(Character cha) {
@@ -572,7 +571,7 @@ public class JumpScreen : CompetitionScreen {
 		theGuy.Going = true;
 		theGuy.Initialise();
 			
-		cha.AddCreateAccessory(2, 0, 0, "255,255,255,255");	
+		cha.AddCreateAccessory(Accessory.REGION_RIDE, 0, 0, "255,255,255,255");	
 		
 		AddStartControls();
 
@@ -847,9 +846,9 @@ public class JumpScreen : CompetitionScreen {
 	}
 	
 	public void UpdateUpgradeText(float dt) {
-		if (upGradeTextTimer > 0) {			
-			upGradeTextTimer -= dt;
-			if (upGradeTextTimer <= 0) {
+		if (upgradeTextTimer > 0) {			
+			upgradeTextTimer -= dt;
+			if (upgradeTextTimer <= 0) {
 				upgradeText.text = string.Empty;
 			}
 		}
@@ -859,7 +858,7 @@ public class JumpScreen : CompetitionScreen {
 		string s = GetCollectableString(typeIdx);
 		upgradeText.text = s;
 		
-		upGradeTextTimer = 2.0f;
+		upgradeTextTimer = 2.0f;
 	}
 	
 	public void CheckHitCollectables(float elapsed) {
@@ -883,23 +882,23 @@ public class JumpScreen : CompetitionScreen {
 							SoundManager.The().PlaySFX(SoundId.COIN_01);
 						}
 						else {
-							int typeIdx = collectables[i].typeIdx - COLLECTABLE_TYPE_XP_MAX - 1;
+							int type = collectables[i].typeIdx - COLLECTABLE_TYPE_XP_MAX - 1;
 						
 							//add power up
-							if (currentUpgrades[typeIdx] == null) {
-								currentUpgrades[typeIdx] = collectables[i];
+							if (currentUpgrades[type] == null) {
+								currentUpgrades[type] = collectables[i];
 								collectables[i] = null;
-								currentUpgrades[typeIdx].StartMoving(typeIdx);
+								currentUpgrades[type].StartMoving(type);
 							}
 							else {
-								collectables[i].StartMoving(typeIdx);
+								collectables[i].StartMoving(type);
 							}
 						
-							currentUpgrades[typeIdx].time = GetCollectableTime(currentUpgrades[typeIdx].typeIdx);
+							currentUpgrades[type].time = GetCollectableTime(currentUpgrades[type].typeIdx);
 							
-							AddCollectableText(currentUpgrades[typeIdx].typeIdx);
+							AddCollectableText(currentUpgrades[type].typeIdx);
 
-							if(typeIdx == UPGRADE_TYPE_PRESENT)//Present Idx 
+							if(type == UPGRADE_TYPE_PRESENT)//Present Idx 
 							{
 								if(presentsCollected < MAX_PRESENTS) { 
 									presentsCollected++;
@@ -1032,8 +1031,8 @@ public class Platform {
 	
 	string path = string.Empty;
 	
-	public Platform(string pth) {
-		path = pth;
+	public Platform(string imagePath) {
+		path = imagePath;
 	}
 
 	public void AddControl() {
@@ -1042,9 +1041,7 @@ public class Platform {
 		}
 		
 		currentControl.RemoveSprite();
-		string s = path;
-		
-		currentControl.AddSpriteCustom(s, -20);
+		currentControl.AddSpriteCustom(path, -20);
 
 		float wid = width*100;
 		float hei = wid*depthPerc;
