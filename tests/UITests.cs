@@ -253,7 +253,7 @@ public class UITests
 		Recorder rec = new Recorder();
 		SlideText pop = new SlideText(rec, "HELLO");
 		pop.stayTime = 1f;
-		Assert.Equal(1, pop.state);
+		Assert.Equal(SlideOn.STATE_IN, pop.state);
 		Assert.Same(game.The.ui, pop.root.parent);
 		Assert.Equal("HELLO", pop.root.FindControl<UIControl_Label>(true).text);
 		float shownX = 0.15f * Screen.width;
@@ -261,10 +261,10 @@ public class UITests
 		pop.Update(pop.inTime / 2f);
 		Assert.Equal(shownX + Screen.width / 2f, pop.root.rect.x, 1);
 		pop.Update(pop.inTime / 2f);
-		Assert.Equal(2, pop.state);
+		Assert.Equal(SlideOn.STATE_SHOWN, pop.state);
 		Assert.Equal(shownX, pop.root.rect.x, 1);
 		pop.Update(1f);
-		Assert.Equal(3, pop.state);
+		Assert.Equal(SlideOn.STATE_OUT, pop.state);
 		pop.Update(pop.outTime / 2f);
 		Assert.Equal(shownX - Screen.width / 2f, pop.root.rect.x, 1);
 		Assert.Equal(0, rec.slides);
@@ -277,10 +277,10 @@ public class UITests
 		ChoicePop choice = new ChoicePop(rec, "Sure?", "Yes", "No");
 		Assert.Contains("\"Sure?\"", Play.Run("screen"));
 		choice.Update(0.5f);
-		Assert.Equal(2, choice.state);
+		Assert.Equal(SlideOn.STATE_SHOWN, choice.state);
 		Assert.True(choice.displaying);
 		choice.StartSlideOut();
-		Assert.Equal(3, choice.state);
+		Assert.Equal(SlideOn.STATE_OUT, choice.state);
 		choice.Update(0.5f);
 		Assert.Equal(-1, rec.choice);
 		Assert.Null(choice.root);

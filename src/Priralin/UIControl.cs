@@ -211,7 +211,7 @@ namespace Priralin
 			return parent.rect;
 		}
 
-		// The rect from the parent's rect (units of DESIGN.md), then the children's.
+		// The rect from the parent's rect (units: see Unit below), then the children's.
 		public virtual void Layout(Rect p)
 		{
 			string[] size = Split(info.size);
