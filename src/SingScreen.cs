@@ -6,7 +6,6 @@ public class SingScreen : CompetitionScreen
 		const float    TIME_TRIAL_OVER        = 200f;
 		const float    LIFE_GAIN_PER_HIT      = 0.05f;
 	const float    LIFE_LOSS_PER_MISS      = 0.1f;
-    const int      BUTTON_SIZE = 30;
 
     bool changeGuy = false;
     int guyOff = 0;
